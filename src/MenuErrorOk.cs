@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class MenuErrorOk : MenuEntryCallback {
+
+	static System.Action bt;
+
+	/// <summary>
+	/// Closes the error page first and notifies the main menu a second later.
+	/// </summary>
+	public override void Callback() {
+		Menu.RemoveMenuGroup(false);
+		ExecuteWithScheduler(CategoryType.Menu, 1.0f,
+		() => ((MainMenu)(Singleton<Menu>.Instance)).OnErrorClosed()		
+		);
+	}
+}

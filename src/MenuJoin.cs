@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class MenuJoin : MenuInputCallback {
+	
+	public GUIText WaitingText;
+	
+	public MenuGroup MenuGroup;
+	
+	public InputField InputField;
+	
+	void OnEnable() {
+		InputField.UpdateDefaultContent(Singleton<OptionsManager>.Instance.LastIp);
+	}
+	
+	public override void Callback(string text) {
+		// "l" is a shortcut for the local machine.
+		string ip = text == "l" ? "127.0.0.1" : text;
+		WaitingText.text = "Connecting to '" + ip + ":" + 27403 + "'...";
+		NetworkConnectionError error = Network.Connect(ip, 27403);
+		if (error != NetworkConnectionError.NoError) {
+			WaitingText.text = "Could not connect to '" + ip + ":" + 27403 + "'.";
+			EffectsManager.PlayCommandMissSound(LocalPlayerId);
+		} else {
+			EffectsManager.PlayCommandHitSound(LocalPlayerId);
+		}
+		// The address is stored even on failure so OnFailedToConnect can name it and the field is
+		// prefilled next time.
+		Singleton<OptionsManager>.Instance.LastIp = ip;
+		Menu.AddMenuGroup(MenuGroup);
+	}
+	
+	void OnFailedToConnect(NetworkConnectionError error) {
+		WaitingText.text = "Could not connect to '" + Singleton<OptionsManager>.Instance.LastIp + ":" + 27403 + "'.";
+	}
+}
