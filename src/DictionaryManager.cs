@@ -105,7 +105,7 @@ public class DictionaryManager : Singleton<DictionaryManager>, ILoadingInBackgro
     /// </summary>
     private string getRandomWord(int length)
     {
-        var startingChar = UnityEngine.Random.Range(0, database.GetLength(0) - 1);
+        var startingChar = UnityEngine.Random.Range(0, database.GetLength(0));
 
         // Lengths over 30 use the last column; e.g. length 40 reads index 29.
         var finalLength = Mathf.Min(length - 1, database.GetLength(1) - 1);

@@ -224,7 +224,7 @@ public abstract class GameMode : MonoBehaviourExtended, TextInputTarget
 
     protected GameMode() { }
 
-    public WordTarget GetWordTarget(int wordId)
+    public virtual WordTarget GetWordTarget(int wordId)
     {
         if (!wordTargetsAllById.ContainsKey(wordId) || wordTargetsAllById[wordId] == null)
         {

@@ -19,6 +19,8 @@ public class InitializeManagers : MonoBehaviourExtended
 			initialized = true;
 			// Only the component is passed; Unity keeps its whole root GameObject across loads.
 			DontDestroyOnLoad(this);
+			foreach (GameObject manager in Managers)
+				RequireManager(manager);
 		}
 	}
 

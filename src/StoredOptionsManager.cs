@@ -137,10 +137,9 @@ public class StoredOptionsManager : Singleton<StoredOptionsManager>, IOptionsMan
 
 
     /// <summary>
-    /// Single-player mode reads and writes the multiplayer mode value. The GameModeIdSp key below
-    /// is not read here.
+    /// Single-player mode has its own stored key, so it never overwrites the multiplayer choice.
     /// </summary>
-    public int GameModeIdSp { get { return GameModeIdMp; } set { GameModeIdMp = value; } }
+    public int GameModeIdSp { get { return gameModeIdSpSaved; } set { gameModeIdSpSaved = value; } }
     private int gameModeIdSpSaved { get { return Singleton<FileSystemManager>.Instance.GetIntOption("GameModeIdSp", 1); } set { Singleton<FileSystemManager>.Instance.SetIntOption("GameModeIdSp", value); } }
 
     private int gameModeIdMp;

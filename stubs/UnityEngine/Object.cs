@@ -1,0 +1,473 @@
+// Stand-in for the Unity engine: the object model (Object, GameObject, Component, Transform, Behaviour,
+// MonoBehaviour), attributes and exceptions the scripts use. The lifecycle itself is driven by Engine.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        internal string objectName = "";
+        internal bool destroyed;
+
+        public string name
+        {
+            get { Component c = this as Component; return c != null && c.go != null ? c.go.objectName : objectName; }
+            set { Component c = this as Component; if (c != null && c.go != null) c.go.objectName = value; else objectName = value; }
+        }
+
+        // A destroyed object compares equal to null, as in Unity.
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = (object)a == null || a.destroyed;
+            bool bNull = (object)b == null || b.destroyed;
+            if (aNull || bNull) return aNull && bNull;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+
+        public override bool Equals(object other) { return other == null ? destroyed : ReferenceEquals(this, other); }
+
+        public override int GetHashCode() { return base.GetHashCode(); }
+
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Cloner.Clone(original, position, rotation);
+        }
+
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
+
+        // Removed at the end of the frame (after the delay, if one is given).
+        public static void Destroy(Object obj) { Engine.QueueDestroy(obj, 0f); }
+
+        public static void Destroy(Object obj, float t) { Engine.QueueDestroy(obj, t); }
+
+        public static void DestroyObject(Object obj) { Engine.QueueDestroy(obj, 0f); }
+
+        public static void DestroyObject(Object obj, float t) { Engine.QueueDestroy(obj, t); }
+
+        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
+
+        // Unity keeps the whole root GameObject of the object across level loads.
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject;
+            if ((object)go == null && target is Component) go = ((Component)target).go;
+            if ((object)go != null) go.tr.root.go.keep = true;
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            Object[] all = FindObjectsOfType(type);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        // Scene objects only (no prefabs), active in the hierarchy, in creation order.
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> found = new List<Object>();
+            foreach (GameObject go in Engine.objects.ToArray())
+            {
+                if (go.destroyed || !go.activeInHierarchy) continue;
+                if (type.IsInstanceOfType(go)) found.Add(go);
+                foreach (Component c in go.components)
+                    if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
+            }
+            return found.ToArray();
+        }
+
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
+        }
+
+        internal void CheckAlive()
+        {
+            if (destroyed)
+                throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+        }
+    }
+
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal readonly Transform tr;
+        internal bool activeSelfField = true;
+        internal bool isAsset;   // a prefab: not in the scene, no lifecycle
+        internal bool keep;      // DontDestroyOnLoad (meaningful on roots)
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name) : this(name, false) { }
+
+        public GameObject(string name, params Type[] components) : this(name, false)
+        {
+            foreach (Type t in components) AddComponent(t);
+        }
+
+        internal GameObject(string name, bool asset)
+        {
+            objectName = name;
+            isAsset = asset;
+            tr = new Transform();
+            tr.go = this;
+            components.Add(tr);
+            if (!asset) Engine.Register(this);
+        }
+
+        public Transform transform { get { CheckAlive(); return tr; } }
+
+        public GameObject gameObject { get { return this; } }
+
+        public bool activeSelf { get { return activeSelfField; } }
+
+        public bool activeInHierarchy
+        {
+            get { return activeSelfField && (tr.parentTr == null || tr.parentTr.go.activeInHierarchy); }
+        }
+
+        public void SetActive(bool value)
+        {
+            CheckAlive();
+            if (activeSelfField == value) return;
+            activeSelfField = value;
+            Engine.ActiveChanged(this);
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type type)
+        {
+            CheckAlive();
+            foreach (RequireComponentAttribute req in type.GetCustomAttributes(typeof(RequireComponentAttribute), true))
+                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+            Component c = (Component)Activator.CreateInstance(type, true);
+            c.go = this;
+            components.Add(c);
+            Engine.ComponentAdded(c);
+            return c;
+        }
+
+        public Component GetComponent(Type type)
+        {
+            CheckAlive();
+            foreach (Component c in components)
+                if (type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        public T GetComponent<T>() { object c = GetComponent(typeof(T)); return c == null ? default(T) : (T)c; }
+
+        public Component[] GetComponents(Type type)
+        {
+            CheckAlive();
+            return components.FindAll(c => type.IsInstanceOfType(c)).ToArray();
+        }
+
+        public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
+
+        public Component GetComponentInChildren(Type type)
+        {
+            Component[] all = GetComponentsInChildren(type, false);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        public T GetComponentInChildren<T>() { object c = GetComponentInChildren(typeof(T)); return c == null ? default(T) : (T)c; }
+
+        // This object and its descendants, depth first; inactive objects only with includeInactive.
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
+        {
+            CheckAlive();
+            List<Component> found = new List<Component>();
+            Collect(this, type, includeInactive, found);
+            return found.ToArray();
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
+        }
+
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+        static void Collect(GameObject go, Type type, bool includeInactive, List<Component> found)
+        {
+            if (!includeInactive && !go.activeInHierarchy) return;
+            foreach (Component c in go.components)
+                if (type.IsInstanceOfType(c)) found.Add(c);
+            foreach (Transform child in go.tr.children)
+                Collect(child.go, type, includeInactive, found);
+        }
+
+        // Finds an active scene object by name (or by a path of names "A/B/C").
+        public static GameObject Find(string name)
+        {
+            if (name.Contains("/"))
+            {
+                GameObject byPath = Engine.FindByPath(name.TrimStart('/'));
+                return byPath != null && byPath.activeInHierarchy ? byPath : null;
+            }
+            foreach (GameObject go in Engine.objects)
+                if (!go.destroyed && go.objectName == name && go.activeInHierarchy) return go;
+            return null;
+        }
+
+        public void SendMessage(string methodName) { Send(methodName, new object[0], SendMessageOptions.RequireReceiver, false); }
+
+        public void SendMessage(string methodName, object value) { Send(methodName, new[] { value }, SendMessageOptions.RequireReceiver, false); }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, new[] { value }, options, false); }
+
+        public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, new object[0], options, false); }
+
+        public void BroadcastMessage(string methodName) { Send(methodName, new object[0], SendMessageOptions.RequireReceiver, true); }
+
+        public void BroadcastMessage(string methodName, object parameter) { Send(methodName, new[] { parameter }, SendMessageOptions.RequireReceiver, true); }
+
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Send(methodName, new[] { parameter }, options, true); }
+
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { Send(methodName, new object[0], options, true); }
+
+        void Send(string methodName, object[] args, SendMessageOptions options, bool toChildren)
+        {
+            CheckAlive();
+            bool received = Deliver(this, methodName, args, toChildren);
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        // Messages reach the scripts of active objects, enabled or not, private methods too.
+        static bool Deliver(GameObject go, string methodName, object[] args, bool toChildren)
+        {
+            if (go.destroyed || !go.activeInHierarchy) return false;
+            bool received = false;
+            foreach (Component c in go.components.ToArray())
+                if (c is MonoBehaviour && !c.destroyed)
+                    received |= Messages.Invoke((MonoBehaviour)c, methodName, args);
+            if (toChildren)
+                foreach (Transform child in go.tr.children.ToArray())
+                    received |= Deliver(child.go, methodName, args, true);
+            return received;
+        }
+    }
+
+    public class Component : Object
+    {
+        internal GameObject go;
+
+        public GameObject gameObject { get { CheckAlive(); return go; } }
+
+        public Transform transform { get { CheckAlive(); return go.tr; } }
+
+        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
+
+        public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+
+        public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
+
+        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
+
+        public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
+
+        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
+
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return gameObject.GetComponentsInChildren(type, includeInactive); }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+
+        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false); }
+
+        public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
+
+        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
+
+        public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
+
+        public void BroadcastMessage(string methodName) { gameObject.BroadcastMessage(methodName); }
+
+        public void BroadcastMessage(string methodName, object parameter) { gameObject.BroadcastMessage(methodName, parameter); }
+
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, parameter, options); }
+
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, options); }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool enabledField = true;
+
+        public bool enabled
+        {
+            get { return enabledField; }
+            set
+            {
+                if (enabledField == value) return;
+                enabledField = value;
+                if (this is MonoBehaviour && go != null) Engine.BehaviourChanged((MonoBehaviour)this);
+            }
+        }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started, onState;
+
+        // Runs the routine up to its first yield now, then once a frame (see Engine).
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (!gameObject.activeInHierarchy)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                return null;
+            }
+            Coroutine c = new Coroutine(this, routine);
+            Engine.coroutines.Add(c);
+            Engine.Advance(c);
+            return c;
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            if (routine != null && routine.owner == this) routine.done = true;
+        }
+
+        public void StopCoroutine(IEnumerator routine)
+        {
+            foreach (Coroutine c in Engine.coroutines)
+                if (c.owner == this && c.stack.Count > 0 && c.stack.ToArray()[c.stack.Count - 1] == routine) c.done = true;
+        }
+
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform parentTr;
+        internal readonly List<Transform> children = new List<Transform>();
+        Vector3 local;
+
+        public Vector3 localPosition { get { return local; } set { local = value; } }
+
+        // No rotation or scale in the chain: a child's position is its parent's plus its own.
+        public Vector3 position
+        {
+            get { return parentTr == null ? local : parentTr.position + local; }
+            set { local = parentTr == null ? value : value - parentTr.position; }
+        }
+
+        public Vector3 localScale = Vector3.one;
+        public Quaternion localRotation = Quaternion.identity;
+
+        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
+
+        // Setting the parent keeps the world position, as in Unity.
+        public Transform parent { get { return parentTr; } set { SetParent(value, true); } }
+
+        public void SetParent(Transform newParent) { SetParent(newParent, true); }
+
+        public void SetParent(Transform newParent, bool worldPositionStays)
+        {
+            Vector3 world = position;
+            if (parentTr != null) parentTr.children.Remove(this);
+            parentTr = newParent;
+            if (newParent != null) newParent.children.Add(this);
+            if (worldPositionStays) position = world;
+            Engine.ParentChanged(go);
+        }
+
+        public Transform root { get { Transform t = this; while (t.parentTr != null) t = t.parentTr; return t; } }
+
+        public int childCount { get { return children.Count; } }
+
+        public Transform GetChild(int index) { return children[index]; }
+
+        // A direct child by name, or a path of names "A/B".
+        public Transform Find(string name)
+        {
+            Transform t = this;
+            foreach (string part in name.Split('/'))
+            {
+                t = t.children.Find(c => c.go.objectName == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+
+        public void Translate(Vector3 translation) { position += translation; }
+
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+
+        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public sealed class RequireComponentAttribute : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+
+        public RequireComponentAttribute(Type requiredComponent) { m_Type0 = requiredComponent; }
+
+        public RequireComponentAttribute(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
+
+        public RequireComponentAttribute(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
+        {
+            m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
+        }
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException() { }
+
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
+    // Coroutines: what a routine may yield.
+    public class YieldInstruction { }
+
+    // Implemented by yieldable objects that wait on something else (WWW): the routine resumes once
+    // KeepWaiting is false.
+    internal interface IYieldInstruction
+    {
+        bool KeepWaiting { get; }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal object waitingFor;
+        internal double resumeAt;
+        internal bool done;
+        internal int lastFrame;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            this.owner = owner;
+            stack.Push(routine);
+            lastFrame = Time.frameCount;
+        }
+    }
+}
