@@ -1,7 +1,7 @@
 // Unity's part of the start: the levels (scenes) and the manager prefabs are built here out of the
 // game's own classes, with the data the inspector would have held. Positions are given in cells of
-// the text grid (a column is 9.6 px, a row 19.2 px of the 1024x576 screen), counted from the parent
-// or, for a root object, from the top left of the screen.
+// the text grid (a column is 9.6 px, a row 19.2 px of the 1024x576 screen, rows 0-28 used), counted
+// from the parent or, for a root object, from the top left of the screen.
 using System;
 using System.IO;
 using UnityEngine;
@@ -82,17 +82,20 @@ public static class Game
 		Add<DynamicObjects>(Obj("DynamicObjects", null));
 	}
 
-	static MenuGroup Page(Menu menu, string name, string title)
+	// Pages stand side by side: each page opened from another one starts a column further right.
+	const float D0 = 1, D1 = 21, D2 = 42, D3 = 64, D4 = 85;
+
+	static MenuGroup Page(Menu menu, string name, string title, float col)
 	{
-		MenuGroup page = Add<MenuGroup>(Obj(name, menu.gameObject), g => g.Menu = menu);
-		if (title != null) Label(page.gameObject, 4, 2, title);
+		MenuGroup page = Add<MenuGroup>(Obj(name, menu.gameObject, col, 0), g => g.Menu = menu);
+		if (title != null) Label(page.gameObject, 0, 2, title);
 		page.gameObject.SetActive(false);
 		return page;
 	}
 
-	// One entry: the word to type (or click), the typed progress in the row below, a description to
-	// its right; set fills the callback's inspector fields.
-	static MenuEntry Entry<T>(MenuGroup page, string word, float col, float row, string about, Action<T, MenuEntry> set = null, ActivateFor activateFor = ActivateFor.All) where T : MenuEntryCallback
+	// One entry: the word to type (or click) and the typed progress in the row below; set fills the
+	// callback's inspector fields.
+	static MenuEntry Entry<T>(MenuGroup page, float col, float row, string word, Action<T, MenuEntry> set = null, ActivateFor activateFor = ActivateFor.All, GameObject callbackOn = null) where T : MenuEntryCallback
 	{
 		GameObject go = Obj(word, page.gameObject, col, row);
 		MenuEntry entry = go.AddComponent<MenuEntry>();
@@ -101,67 +104,76 @@ public static class Game
 		entry.Active = true;
 		entry.ActivateFor = activateFor;
 		entry.menuGroup = page;
-		if (about != null) Label(go, word.Length + 2, 0, about);
-		T callback = go.AddComponent<T>();
+		T callback = (callbackOn ?? go).AddComponent<T>();
 		entry.Callback = callback;
 		if (set != null) set(callback, entry);
 		page.MenuEntries.Add(entry);
 		return entry;
 	}
 
-	static MenuEntry Open(MenuGroup page, string word, float col, float row, string about, MenuGroup target, ActivateFor activateFor = ActivateFor.All)
+	static MenuEntry Entry<T>(MenuGroup page, float row, string word, Action<T, MenuEntry> set = null, ActivateFor activateFor = ActivateFor.All) where T : MenuEntryCallback
 	{
-		return Entry<MenuAddGroup>(page, word, col, row, about, (c, e) => c.MenuGroup = target, activateFor);
+		return Entry(page, 0, row, word, set, activateFor);
 	}
 
-	// Opens a page of server settings: only the authority may, the other side reads "Server setting".
-	static MenuEntry Setting(MenuGroup page, string word, float row, string about, MenuGroup target)
+	static MenuEntry Open(MenuGroup page, float row, string word, MenuGroup target)
 	{
-		return Entry<MenuAddGroupServer>(page, word, 4, row, about, (c, e) => { c.MenuGroup = target; c.MenuEntry = e; c.InfoText = Text(e.gameObject, "Info", 40, 0, string.Empty); });
+		return Entry<MenuAddGroup>(page, row, word, (c, e) => c.MenuGroup = target);
 	}
 
-	// A display component beside an entry (or anywhere): it writes the GUIText it sits on.
-	static T Show<T>(GameObject parent, float col, float row) where T : Component
+	// "Server setting" (or why an entry is locked) goes in the row below the word.
+	static GUIText Info(MenuEntry entry)
 	{
-		return Add<T>(Text(parent, typeof(T).Name, col, row, string.Empty));
+		return Text(entry.gameObject, "Info", 2, 1, string.Empty);
+	}
+
+	// Opens a page of server settings: only the authority may.
+	static MenuEntry Setting(MenuGroup page, float row, string word, MenuGroup target)
+	{
+		return Entry<MenuAddGroupServer>(page, row, word, (c, e) => { c.MenuGroup = target; c.MenuEntry = e; c.InfoText = Info(e); });
+	}
+
+	// A display component: it writes the GUIText it sits on.
+	static T Show<T>(GameObject parent, float col, float row, TextAnchor anchor = TextAnchor.UpperLeft) where T : Component
+	{
+		return Add<T>(Text(parent, typeof(T).Name, col, row, string.Empty, anchor));
 	}
 
 	// A page with a text field: the callback gets what is typed when Return is pressed.
-	static MenuGroup InputPage<T>(Menu menu, string name, string title, string prompt, Action<T, InputField> set = null, bool forced = true) where T : MenuInputCallback
+	static MenuGroup InputPage<T>(Menu menu, string name, string title, float col, string prompt, Action<T, InputField> set) where T : MenuInputCallback
 	{
-		MenuGroup page = Page(menu, name, title);
-		page.ForceInputEntry = forced;
-		Label(page.gameObject, 4, 5, prompt);
-		page.InputEntry = InputAt<T>(page.gameObject, 4, 7, set);
+		MenuGroup page = Page(menu, name, title, col);
+		Label(page.gameObject, 0, 5, prompt);
+		page.InputEntry = InputAt(page.gameObject, 0, 7, set);
 		return page;
 	}
 
-	static InputEntry InputAt<T>(GameObject parent, float col, float row, Action<T, InputField> set = null) where T : MenuInputCallback
+	static InputEntry InputAt<T>(GameObject parent, float col, float row, Action<T, InputField> set) where T : MenuInputCallback
 	{
 		GameObject go = Obj("Input", parent, col, row);
 		InputField field = Add<InputField>(Add<GUIText>(go), f => f.Dependent = true);
 		T callback = go.AddComponent<T>();
-		if (set != null) set(callback, field);
+		set(callback, field);
 		return Add<InputEntry>(go, i => { i.InputField = field; i.Callback = callback; });
 	}
 
-	static MenuGroup YesNo<T>(Menu menu, string name, string title, Action<T, bool> set) where T : MenuEntryCallback
+	static MenuGroup YesNo<T>(Menu menu, string name, string title, float col, Action<T, MenuEntry, bool> set) where T : MenuEntryCallback
 	{
-		MenuGroup page = Page(menu, name, title);
-		Entry<T>(page, "yes", 4, 5, null, (c, e) => set(c, true));
-		Entry<T>(page, "no", 4, 7, null, (c, e) => set(c, false));
+		MenuGroup page = Page(menu, name, title, col);
+		Entry<T>(page, 5, "yes", (c, e) => set(c, e, true));
+		Entry<T>(page, 7, "no", (c, e) => set(c, e, false));
 		return page;
 	}
 
 	// A page to pick a custom file from a folder of the data folder.
-	static MenuGroup FilePage<T>(Menu menu, string name, string title, CustomFileList.FileFolder folder, Action<T, CustomFileList> set) where T : MenuEntryCallback
+	static MenuGroup FilePage<T>(Menu menu, string name, string title, float col, CustomFileList.FileFolder folder, Action<T, CustomFileList> set) where T : MenuEntryCallback
 	{
-		MenuGroup page = Page(menu, name, title);
-		CustomFileList list = Add<CustomFileList>(Text(page.gameObject, "File", 4, 5, string.Empty), l => l.Folder = folder);
-		Entry<MenuCycleCustomFileList>(page, "next", 4, 8, "next file", (c, e) => c.CustomFileList = list);
-		Entry<MenuCycleCustomFileList>(page, "previous", 4, 10, "previous file", (c, e) => { c.CustomFileList = list; c.Backwards = true; });
-		Entry<T>(page, "use", 4, 12, "use this file", (c, e) => set(c, list));
-		Show<DisplayCustomFileHint>(page.gameObject, 4, 15);
+		MenuGroup page = Page(menu, name, title, col);
+		CustomFileList list = Add<CustomFileList>(Text(page.gameObject, "File", 0, 4, string.Empty), l => l.Folder = folder);
+		Entry<MenuCycleCustomFileList>(page, 6, "next", (c, e) => c.CustomFileList = list);
+		Entry<MenuCycleCustomFileList>(page, 8, "previous", (c, e) => { c.CustomFileList = list; c.Backwards = true; });
+		Entry<T>(page, 10, "use", (c, e) => set(c, list));
+		Show<DisplayCustomFileHint>(page.gameObject, 1 - col, 26);
 		return page;
 	}
 
@@ -182,8 +194,8 @@ public static class Game
 
 	static void Init()
 	{
-		Common();
 		Add<InitializeManagers>(Obj("Managers", null, 0, 30), m => m.Managers = Managers());
+		Common();
 
 		Intro intro = Add<Intro>(Obj("Intro", null), i => i.IntroMusic = new AudioClip("intro"));
 		intro.AnimationSpecs = new[]
@@ -225,13 +237,14 @@ public static class Game
 					players(C(0.9f, 0.1f, 0.6f), C(0.5f, 0.2f, 0.9f)),
 				};
 			}),
+			// Awake order: the options need the file system, the rest need the options.
+			Prefab<FileSystemManager>(),
+			Prefab<SchedulingManager>(),
 			Prefab<OptionsManager>(null, true),
 			Prefab<StoredOptionsManager>(),
 			Prefab<RemoteOptionsManager>(),
-			Prefab<FileSystemManager>(),
 			// British, American, German: the order GetDictionaryName gives them.
 			Prefab<DictionaryManager>(d => d.defaultFiles = new[] { new TextAsset(dict("british-english")), new TextAsset(dict("american-english")), new TextAsset(dict("ngerman")) }),
-			Prefab<SchedulingManager>(),
 			Prefab<EffectsManager>(EffectsPrefabs, true),
 			Prefab<GUIManager>(GUIPrefabs),
 			Prefab<InputManager>(),
@@ -358,6 +371,333 @@ public static class Game
 			mode<GameModeLines>(3, m => { m.FieldIndicatorPrefab = fieldIndicator; m.LineIndicatorPrefab = lineIndicator; }),
 			mode<GameModeProjectiles>(4, m => m.InputFieldPrefab = field),
 		};
+	}
+
+	#endregion
+
+	#region Level 1: the main menu
+
+	static void MainMenuLevel()
+	{
+		Common();
+		Add<ServerListManager>(Obj("ServerListManager", null));
+		MainMenu menu = Add<MainMenu>(Obj("Menu", null));
+		GameObject root = menu.gameObject;
+		menu.CurrentPlayersText = Label(root, 105, 27, string.Empty, TextAnchor.UpperRight);
+		Show<VersionDisplay>(root, 105, 28, TextAnchor.UpperRight);
+		Add<OnlyForFree>(root, o => o.Target = Label(root, 1, 28, "Free version"));
+		Add<MenuDisplayPlayerName>(root, n => n.GUIText = Label(root, 105, 0, string.Empty, TextAnchor.UpperRight));
+
+		MenuGroup main = menu.InitialMenuGroup = Page(menu, "Main", "Main menu", D0);
+		MenuGroup multi = Page(menu, "Multiplayer", "Multiplayer", D1);
+		MenuGroup options = Page(menu, "Options", "Options", D1);
+		Entry<MenuSingleplayer>(main, 5, "single");
+		Open(main, 7, "multi", multi);
+		Open(main, 9, "options", options);
+		Entry<MenuLoadScene>(main, 11, "credits", (c, e) => { c.Level = "Outro"; c.MenuEntry = e; });
+		Entry<MenuOpenURL>(main, 13, "buy", (c, e) => c.URL = "http://www.game.example/", ActivateFor.Free);
+		Entry<MenuQuit>(main, 15, "quit", (c, e) => c.menuEntry = e);
+
+		menu.ErrorMenuGroup = Page(menu, "Error", "Error", D0);
+		menu.ErrorText = Label(menu.ErrorMenuGroup.gameObject, 0, 5, string.Empty);
+		// Its delayed OnErrorClosed is a coroutine, which would stop with the closed page: it sits on the menu.
+		Entry<MenuErrorOk>(menu.ErrorMenuGroup, 0, 8, "ok", null, ActivateFor.All, root);
+
+		// Multiplayer: the lobby opens once the server runs or the connection is made.
+		MenuGroup hosting = Page(menu, "Hosting", "Host", D2);
+		GUIText hostingText = Label(hosting.gameObject, 0, 4, string.Empty);
+		Entry<MenuExit>(hosting, 7, "cancel");
+		MenuGroup connecting = Page(menu, "Connecting", "Join", D3);
+		GUIText connectingText = Label(connecting.gameObject, 0, 4, string.Empty);
+		Entry<MenuExit>(connecting, 7, "cancel");
+		MenuGroup join = InputPage<MenuJoin>(menu, "Join", "Join", D2, "Address (l: here)", (c, f) => { c.InputField = f; c.WaitingText = connectingText; c.MenuGroup = connecting; });
+		MenuGroup servers = Page(menu, "Servers", "Servers", D2);
+		GUIText status = Label(servers.gameObject, 0, 3, string.Empty);
+		string[] slots = { "alpha", "bravo", "charlie", "delta", "echo", "foxtrot" };
+		for (int i = 0; i < slots.Length; i++)
+		{
+			int slot = i;
+			Entry<MenuJoinTempServer>(servers, 5 + 2 * i, slots[i], (c, e) =>
+			{
+				c.TempServer = Add<TempServer>(Text(e.gameObject, "Server", 9, 0, string.Empty), t => { t.Slot = slot; t.MenuEntry = e; t.StatusText = slot == 0 ? status : null; });
+				c.WaitingText = connectingText;
+				c.MenuGroup = connecting;
+			});
+		}
+		Entry<MenuRefreshServerList>(servers, 18, "refresh");
+		Entry<MenuSwitchServerPage>(servers, 20, "next");
+		MenuGroup noServers = Page(menu, "NoMatchmaking", "Servers", D2);
+		Label(noServers.gameObject, 0, 4, "No matchmaking in\nthis build: join by\naddress instead.");
+		Entry<MenuHost>(multi, 5, "host", (c, e) => { c.WaitingText = hostingText; c.MenuGroup = hosting; });
+		Entry<MenuHost>(multi, 7, "private", (c, e) => { c.Private = true; c.WaitingText = hostingText; c.MenuGroup = hosting; });
+		Open(multi, 9, "join", join);
+		Entry<MenuSwitchMatchmaking>(multi, 11, "servers", (c, e) =>
+		{
+			c.Matchmaking = Add<MenuAddGroup>(e, a => a.MenuGroup = servers);
+			c.NoMatchmaking = Add<MenuAddGroup>(e, a => a.MenuGroup = noServers);
+		});
+		// Starts a server on port 27734, which MenuJoin (port 27403) cannot reach: kept, but hidden.
+		Entry<MenuStartMP>(multi, 13, "lan", (c, e) => c.MenuGroup = hosting, ActivateFor.None);
+
+		// Options: display, audio and online statistics.
+		MenuGroup display = Page(menu, "Display", "Display", D2);
+		MenuGroup audio = Page(menu, "Audio", "Audio", D2);
+		MenuGroup online = YesNo<MenuSetOnlineStats>(menu, "Online", "Online stats", D2, (c, e, v) => c.Value = v);
+		MenuGroup noOnline = Page(menu, "NoOnline", "Online stats", D2);
+		Label(noOnline.gameObject, 0, 4, "This build keeps\nno online stats.");
+		Open(options, 5, "display", display);
+		Open(options, 7, "audio", audio);
+		Show<OnlineStatsDisplay>(Entry<MenuSwitchAchievements>(options, 9, "online", (c, e) =>
+		{
+			c.Achievements = Add<MenuAddGroup>(e, a => a.MenuGroup = online);
+			c.NoAchievements = Add<MenuAddGroup>(e, a => a.MenuGroup = noOnline);
+		}).gameObject, 7, 0);
+
+		MenuGroup colours = Page(menu, "Colours", "Colours", D3);
+		string[] schemes = { "white", "black", "solarized", "lunarized" };
+		for (int i = 0; i < schemes.Length; i++)
+		{
+			int index = i;
+			Entry<MenuSetColorScheme>(colours, 5 + 2 * i, schemes[i], (c, e) => c.SchemeIndex = index);
+		}
+		Open(colours, 13, "custom", FilePage<MenuSetCustomColorScheme>(menu, "CustomColours", "Custom colours", D4, CustomFileList.FileFolder.GeneralColors, (c, l) => c.CustomFileList = l));
+		MenuGroup players = Page(menu, "Players", "Player colours", D3);
+		string[] playerSchemes = { "green", "purple", "orange", "blue", "magenta" }, playerNames = { "-orange", "-yellow", "-yellow", "-red", "-violet" };
+		for (int i = 0; i < playerSchemes.Length; i++)
+		{
+			int index = i;
+			Label(Entry<MenuSetPlayerColorScheme>(players, 5 + 2 * i, playerSchemes[i], (c, e) => c.SchemeIndex = index).gameObject, playerSchemes[i].Length, 0, playerNames[i]);
+		}
+		Open(players, 15, "custom", FilePage<MenuSetCustomPlayerColorScheme>(menu, "CustomPlayers", "Custom players", D4, CustomFileList.FileFolder.PlayerColors, (c, l) => c.CustomFileList = l));
+		MenuGroup resolution = Page(menu, "Resolution", "Resolution", D3);
+		TempResolution temp = Add<TempResolution>(Text(resolution.gameObject, "Resolution", 0, 4, string.Empty));
+		Entry<MenuCycleTempResolution>(resolution, 6, "next", (c, e) => c.TempResolution = temp);
+		Entry<MenuCycleTempResolution>(resolution, 8, "previous", (c, e) => { c.TempResolution = temp; c.Backwards = true; });
+		Entry<MenuSetResolution>(resolution, 10, "apply", (c, e) => c.TempResolution = temp);
+		Show<ColorSchemeDisplay>(Open(display, 5, "colours", colours).gameObject, 8, 0);
+		Show<PlayerColorSchemeDisplay>(Open(display, 7, "players", players).gameObject, 8, 0);
+		Show<ResolutionDisplay>(Open(display, 9, "resolution", resolution).gameObject, 11, 0);
+		Open(display, 11, "fullscreen", YesNo<MenuSetFullscreen>(menu, "Fullscreen", "Fullscreen", D3, (c, e, v) => c.Fullscreen = v));
+		Open(display, 13, "vsync", YesNo<MenuSetVSync>(menu, "VSync", "VSync", D3, (c, e, v) => c.VSync = v));
+		Open(display, 15, "shake", YesNo<MenuSetShakeEffects>(menu, "Shake", "Shake effects", D3, (c, e, v) => c.Shake = v));
+		Show<AnimatedBackgroundDisplay>(Open(display, 17, "background", YesNo<MenuSetAnimatedBackground>(menu, "Background", "Animated background", D3, (c, e, v) => c.Value = v)).gameObject, 11, 0);
+
+		MenuGroup music = YesNo<MenuSetMusic>(menu, "Music", "Music", D3, (c, e, v) => c.Music = v);
+		Show<MusicDisplay>(music.gameObject, 6, 2);
+		Open(music, 9, "volume", InputPage<MenuSetVolumeMusic>(menu, "MusicVolume", "Music volume", D4, "Percent:", (c, f) => c.InputField = f));
+		Show<OptionsGetEffectVolume>(Open(audio, 5, "effects", InputPage<MenuSetVolumeEffects>(menu, "EffectsVolume", "Effects volume", D3, "Percent:", (c, f) => c.InputField = f)).gameObject, 8, 0);
+		Show<OptionsGetMusicVolume>(Open(audio, 7, "music", music).gameObject, 8, 0);
+		Show<OptionsGetSpeechVolume>(Open(audio, 9, "speech", InputPage<MenuSetVolumeSpeech>(menu, "SpeechVolume", "Speech volume", D3, "Percent:", (c, f) => c.InputField = f)).gameObject, 8, 0);
+	}
+
+	#endregion
+
+	#region Level 2: the lobby
+
+	static void Lobby()
+	{
+		Common();
+		Add<TriggerNetworkSynch>(Obj("TriggerNetworkSynch", null));
+		Menu menu = Add<Menu>(Obj("Menu", null));
+		GameObject root = menu.gameObject;
+		Add<MenuDisplayPlayerName>(root, n => n.GUIText = Label(root, 105, 0, string.Empty, TextAnchor.UpperRight));
+		Label(root, 105, 1, "vs.", TextAnchor.UpperRight);
+		Add<MenuDisplayPlayerName>(root, n => { n.Other = true; n.GUIText = Label(root, 105, 2, string.Empty, TextAnchor.UpperRight); });
+		Show<NetworkStatusDisplay>(root, 1, 25);
+		GUIText chat = Text(Obj("ChatDisplay", null), "Lines", 78, 19, string.Empty);
+		chat.gameObject.AddComponent<NetworkView>();
+		ChatDisplayScript chatDisplay = Add<ChatDisplayScript>(chat, c => c.GuiText = chat);
+		Add<ChatHint>(root, h => h.GuiText = Label(root, 52, 28, string.Empty));
+
+		MenuGroup lobby = menu.InitialMenuGroup = Page(menu, "Lobby", "Lobby", D0);
+		lobby.ForceInputEntry = false;
+		lobby.InputEntry = InputAt<MenuChat>(lobby.gameObject, 77, 28, (c, f) => { c.InputField = f; c.ChatDisplay = chatDisplay; });
+
+		MenuGroup modes = Page(menu, "Modes", "Mode", D1);
+		for (int i = 0; i < ModeNames.Length; i++)
+		{
+			int mode = i;
+			Entry<MenuSetMode>(modes, 5 + 2 * i, ModeNames[i].ToLowerInvariant(), (c, e) => { c.Mode = mode; c.MenuEntry = e; c.InfoText = Info(e); });
+		}
+		MenuGroup victory = Page(menu, "Victory", "Victory", D1);
+		MenuGroup timeLimit = InputPage<MenuSetTimelimit>(menu, "TimeLimit", "Time limit", D2, "Minutes:", (c, f) => c.InputField = f);
+		MenuGroup scoreLimit = InputPage<MenuSetScorelimit>(menu, "ScoreLimit", "Score limit", D2, "Points:", (c, f) => c.InputField = f);
+		Entry<MenuSetVictory>(victory, 5, "time", (c, e) => { c.VictoryCondition = VictoryCondition.Timelimit; c.MenuGroup = timeLimit; c.MenuEntry = e; c.InfoText = Info(e); });
+		Entry<MenuSetVictory>(victory, 7, "score", (c, e) => { c.VictoryCondition = VictoryCondition.Scorelimit; c.MenuGroup = scoreLimit; c.MenuEntry = e; c.InfoText = Info(e); });
+		MenuGroup combo = Page(menu, "Combo", "Combo", D1);
+		string[] combos = { "none", "weak", "medium", "strong" };
+		for (int i = 0; i < combos.Length; i++)
+		{
+			ComboModifier modifier = (ComboModifier)i;
+			Entry<MenuSetCombo>(combo, 5 + 2 * i, combos[i], (c, e) => { c.ComboModifier = modifier; c.MenuEntry = e; c.InfoText = Info(e); });
+		}
+		MenuGroup dictionary = Page(menu, "Dictionary", "Dictionary", D1);
+		string[] dictionaries = { "british english", "american english", "german" };
+		for (int i = 0; i < dictionaries.Length; i++)
+		{
+			int id = i;
+			Entry<MenuSetDictionary>(dictionary, 5 + 2 * i, dictionaries[i], (c, e) => { c.Dictionary = id; c.MenuEntry = e; c.InfoText = Info(e); });
+		}
+		MenuGroup customDictionary = FilePage<MenuSetCustomDictionary>(menu, "CustomDictionary", "Custom dictionary", D2, CustomFileList.FileFolder.Dictionaries, (c, l) => c.TempDictionary = l);
+		Entry<MenuAddGroupCustomDict>(dictionary, 11, "custom", (c, e) => { c.MenuGroup = customDictionary; c.MenuEntry = e; c.InfoText = Info(e); });
+		MenuGroup length = Page(menu, "Length", "Word length", D1);
+		Open(length, 5, "shortest", InputPage<MenuSetWordLengthMin>(menu, "Shortest", "Shortest word", D2, "Letters:", (c, f) => c.InputField = f));
+		Open(length, 7, "longest", InputPage<MenuSetWordLengthMax>(menu, "Longest", "Longest word", D2, "Letters:", (c, f) => c.InputField = f));
+		MenuGroup checkCase = YesNo<MenuSetCheckCase>(menu, "CheckCase", "Check case", D1, (c, e, v) => { c.CheckCase = v; c.MenuEntry = e; c.InfoText = Info(e); });
+		MenuGroup ready = YesNo<MenuSetReady>(menu, "Ready", "Ready", D1, (c, e, v) => c.Ready = v);
+
+		// Start (single player) and ready (multiplayer) share a row: only one of them is shown.
+		MenuEntry start = Entry<MenuStartSP>(lobby, 4, "start", (c, e) => c.Mode = -1, ActivateFor.Singleplayer);
+		MenuEntry readyEntry = Entry<MenuAddGroup>(lobby, 4, "ready", (c, e) => c.MenuGroup = ready, ActivateFor.Multiplayer);
+		Show<ReadyDisplay>(readyEntry.gameObject, 11, 0);
+		Show<ModeDisplay>(Setting(lobby, 6, "mode", modes).gameObject, 11, 0);
+		Setting(lobby, 8, "victory", victory);
+		Show<ComboDisplay>(Setting(lobby, 10, "combo", combo).gameObject, 11, 0);
+		Setting(lobby, 12, "dictionary", dictionary);
+		Setting(lobby, 14, "length", length);
+		Show<CheckCaseDisplay>(Setting(lobby, 16, "uppercase", checkCase).gameObject, 11, 0);
+		MenuEntry tempo = Setting(lobby, 18, "tempo", InputPage<MenuSetSpeedModifier>(menu, "Tempo", "Game speed", D1, "Factor:", (c, f) => c.InputField = f));
+		Show<OptionsGetSpeedModifier>(tempo.gameObject, 11, 0);
+		Show<OptionsGetSpeedModifierAchievements>(tempo.gameObject, 17, 0);
+		MenuEntry ai = Open(lobby, 20, "ai", InputPage<MenuSetAISpeed>(menu, "AISpeed", "AI speed", D1, "Factor:", (c, f) => c.InputField = f));
+		Show<OptionsGetAISpeed>(ai.gameObject, 11, 0);
+		Show<OptionsGetAISpeedAchievements>(ai.gameObject, 17, 0);
+		Entry<MenuExit>(lobby, 22, "exit");
+		Add<DictionaryCheckStatus>(Text(root, "DictionaryCheckStatus", 1, 26, string.Empty), d =>
+		{
+			d.MenuEntrySP = start;
+			d.MenuEntryMP = readyEntry;
+			d.TransmissionInfoText = Add<ScaleText>(Text(root, "TransmissionInfo", 1, 27, string.Empty));
+		});
+	}
+
+	#endregion
+
+	#region Level 3: the game
+
+	static PlayerLabels Labels(GameObject hud, int id, float row)
+	{
+		PlayerLabels labels = Add<PlayerLabels>(Obj("PlayerLabels" + id, hud), l => l.id = id);
+		TextAnchor anchor = id == 0 ? TextAnchor.UpperLeft : TextAnchor.UpperRight;
+		string[] names = { "score", "combo", "hits", "misses", "gwpm", "nwpm" };
+		GUIText[] values = new GUIText[names.Length];
+		for (int i = 0; i < names.Length; i++)
+		{
+			// The local player's labels run from the left edge, the other's mirrored from the right.
+			float col = id == 0 ? 1 + 17 * i : 105 - 17 * i;
+			Label(labels.gameObject, col, row, names[i] + ":", anchor);
+			values[i] = Text(labels.gameObject, names[i], id == 0 ? col + 8 : col - 8, row, string.Empty, anchor);
+		}
+		labels.Score = values[0];
+		labels.Combo = values[1];
+		labels.Hits = values[2];
+		labels.Misses = values[3];
+		labels.GWPM = values[4];
+		labels.NWPM = values[5];
+		labels.ScoreLimit = Text(labels.gameObject, "ScoreLimit", id == 0 ? 9 : 97, row, string.Empty, anchor);
+		return labels;
+	}
+
+	static void GameLevel()
+	{
+		Common();
+		GameObject hud = Obj("GUIContainer", null);
+		GUIText time = Text(hud, "Time", 53, 0, string.Empty, TextAnchor.UpperCenter);
+		Add<GUIContainer>(hud, g => { g.TimeLabel = time; g.PlayerLabels = new[] { Labels(hud, 0, 27), Labels(hud, 1, 1) }; });
+		Add<FadeOnDemand>(time);
+		Add<MenuDisplayPlayerName>(hud, n => n.GUIText = Label(hud, 1, 26, string.Empty));
+		Add<MenuDisplayPlayerName>(hud, n => { n.Other = true; n.GUIText = Label(hud, 105, 3, string.Empty, TextAnchor.UpperRight); });
+
+		GameObject progress = Obj("MenuOpenProgress", null, 0, 0, 6f);
+		Add<MenuOpenProgress>(progress, p =>
+		{
+			p.ProgressText = Text(progress, "Text", 53, 14, "Opening the menu...", TextAnchor.UpperCenter, 0f);
+			p.ProgressBackground = Texture(progress, "Bar", new Rect(312f, -300f, 400f, 10f));
+			p.ProgressForeground = Texture(progress, "Fill", new Rect(312f, -300f, 0f, 10f));
+			p.Background = Texture(progress, "Background", new Rect(0f, -576f, 1024f, 576f));
+		});
+
+		GameObject over = Obj("GameOverScreen", null, 0, 0, 4f);
+		GUIText t(string name, float col, float row, string text, TextAnchor anchor = TextAnchor.UpperCenter) { return Text(over, name, col, row, text, anchor, 0f); }
+		Add<GameOverScreen>(over, s =>
+		{
+			s.Result = t("Result", 53, 3, string.Empty);
+			s.Time = t("Time", 53, 4, string.Empty);
+			s.HeadOwn = t("HeadOwn", 60, 6, "You");
+			s.HeadOther = t("HeadOther", 75, 6, "Opponent");
+			s.ScoreTitle = t("ScoreTitle", 50, 8, "Score:", TextAnchor.UpperRight);
+			s.ScoreOwn = t("ScoreOwn", 60, 8, string.Empty);
+			s.ScoreOther = t("ScoreOther", 75, 8, string.Empty);
+			s.AccuracyTitle = t("AccuracyTitle", 50, 10, "Accuracy:", TextAnchor.UpperRight);
+			s.AccuracyOwn = t("AccuracyOwn", 60, 10, string.Empty);
+			s.AccuracyOther = t("AccuracyOther", 75, 10, string.Empty);
+			s.GWPMTitle = t("GWPMTitle", 50, 12, "Gross WPM:", TextAnchor.UpperRight);
+			s.GWPMOwn = t("GWPMOwn", 60, 12, string.Empty);
+			s.GWPMOther = t("GWPMOther", 75, 12, string.Empty);
+			s.NWPMTitle = t("NWPMTitle", 50, 14, "Net WPM:", TextAnchor.UpperRight);
+			s.NWPMOwn = t("NWPMOwn", 60, 14, string.Empty);
+			s.NWPMOther = t("NWPMOther", 75, 14, string.Empty);
+			s.PerfectWordsTitle = t("PerfectWordsTitle", 50, 16, "Perfect words:", TextAnchor.UpperRight);
+			s.PerfectWordsOwn = t("PerfectWordsOwn", 60, 16, string.Empty);
+			s.PerfectWordsOther = t("PerfectWordsOther", 75, 16, string.Empty);
+			s.HighestSeriesTitle = t("HighestSeriesTitle", 50, 18, "Highest series:", TextAnchor.UpperRight);
+			s.HighestSeriesOwn = t("HighestSeriesOwn", 60, 18, string.Empty);
+			s.HighestSeriesOther = t("HighestSeriesOther", 75, 18, string.Empty);
+			s.ModeSpecificTitle = t("ModeSpecificTitle", 50, 20, string.Empty, TextAnchor.UpperRight);
+			s.ModeSpecificOwn = t("ModeSpecificOwn", 60, 20, string.Empty);
+			s.ModeSpecificOther = t("ModeSpecificOther", 75, 20, string.Empty);
+			s.ModeSpecificShared = t("ModeSpecificShared", 67, 20, string.Empty);
+			s.Info = t("Info", 53, 22, "Type a word below to go on.");
+			s.Background = Texture(over, "Background", new Rect(0f, -576f, 1024f, 576f));
+		});
+
+		GameMenu menu = Add<GameMenu>(Obj("Menu", null, 0, 0, 5f));
+		menu.Background = Texture(menu.gameObject, "Background", new Rect(0f, -576f, 1024f, 576f));
+		MenuGroup pause = menu.InitialMenuGroup = Page(menu, "Paused", "Paused", D0);
+		MenuGroup modes = Page(menu, "Modes", "Switch mode", D4);
+		for (int i = 0; i < ModeNames.Length; i++)
+		{
+			int mode = i;
+			Entry<MenuSwitchMode>(modes, 5 + 2 * i, ModeNames[i].ToLowerInvariant(), (c, e) => { c.Mode = mode; c.MenuEntry = e; });
+		}
+		Entry<MenuRestart>(pause, 5, "restart", (c, e) => c.menuEntry = e);
+		Open(pause, 7, "switch", modes);
+		Entry<MenuExit>(pause, 9, "exit");
+		Label(pause.gameObject, 0, 12, "Escape: continue");
+		menu.WaitingMenuGroup = Page(menu, "Waiting", "Waiting for the other player...", D0);
+		Entry<MenuExit>(menu.WaitingMenuGroup, 5, "exit");
+		MenuGroup gameOver = menu.GameOverMenuGroup = Page(menu, "GameOver", null, 0);
+		MenuEntry restart = Entry<MenuRestart>(gameOver, 30, 25, "restart", (c, e) => c.menuEntry = e);
+		Entry<MenuAddGroup>(gameOver, 48, 25, "switch", (c, e) => c.MenuGroup = modes);
+		Entry<MenuExit>(gameOver, 66, 25, "exit");
+		Add<TransmissionInfo>(gameOver.gameObject, i => { i.MenuEntry = restart; i.InfoText = Add<ScaleText>(Text(gameOver.gameObject, "TransmissionInfo", 30, 26, string.Empty)); });
+	}
+
+	#endregion
+
+	#region Level 4: the credits
+
+	static void OutroLevel()
+	{
+		Common();
+		Outro outro = Add<Outro>(Obj("Outro", null));
+		WordTargetMenu word(string name, float row) { return Word<WordTargetMenu>(Obj(name, outro.gameObject, 53, row)); }
+		outro.AnimationSpecs = new[]
+		{
+			new WordAnimation.AnimationSpec { Word = "thanks", Start = 0.5f, DurationLocal = 1.2f, DurationRemote = 1.4f, WordTarget = word("Thanks", 4) },
+			new WordAnimation.AnimationSpec { Word = "for", Start = 1.2f, DurationLocal = 0.6f, DurationRemote = 0.8f, WordTarget = word("For", 7) },
+			new WordAnimation.AnimationSpec { Word = "playing", Start = 1.8f, DurationLocal = 1.3f, DurationRemote = 1.2f, WordTarget = word("Playing", 10) },
+		};
+		outro.AppearSpecs = new WordAnimation.AppearSpec[0];
+		outro.WordTargetURL = word("URL", 14);
+		outro.WordTargetRelease = word("Release", 17);
+		outro.WordTargetMusic = word("Music", 20);
+
+		Menu menu = Add<Menu>(Obj("Menu", null));
+		MenuGroup page = menu.InitialMenuGroup = Page(menu, "Credits", null, 0);
+		Entry<MenuOpenURL>(page, 30, 25, "open", (c, e) => c.URL = "http://www.game.example/");
+		Entry<MenuLoadScene>(page, 48, 25, "menu", (c, e) => { c.Level = "Menu"; c.MenuEntry = e; });
+		Entry<MenuQuit>(page, 66, 25, "quit", (c, e) => c.menuEntry = e);
 	}
 
 	#endregion

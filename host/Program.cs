@@ -16,6 +16,7 @@ public static class Program
 	static double lastEscape = -1;
 	static bool escapeHeld;
 	static string pending = string.Empty;
+	static double pendingTime;
 
 	public static int Main(string[] args)
 	{
@@ -44,7 +45,7 @@ public static class Program
 		while (!Engine.QuitRequested)
 		{
 			double now = Now;
-			if (terminal) PumpTerminal(now); else PumpChars(now);
+			if (terminal) PumpTerminal(); else PumpChars(now);
 			if (escapeHeld && now - lastEscape > 0.15) { Input.SetHeld(KeyCode.Escape, false); escapeHeld = false; }
 			Engine.Step((float)(now - last));
 			last = now;
@@ -68,7 +69,7 @@ public static class Program
 
 	static double Now { get { return clock.Elapsed.TotalSeconds; } }
 
-	static void PumpTerminal(double now)
+	static void PumpTerminal()
 	{
 		while (keys.TryDequeue(out var k))
 		{
@@ -85,12 +86,11 @@ public static class Program
 	// Each character is a key press; ESC [ 2 4 ~ is F12, Ctrl+P (0x10) is Pause, CR, LF and CR LF are Return.
 	static void PumpChars(double now)
 	{
-		double time = now;
-		while (chars.TryDequeue(out var c)) { pending += c.c; time = c.time; }
+		while (chars.TryDequeue(out var c)) { pending += c.c; pendingTime = c.time; }
 		while (pending.Length > 0)
 		{
 			char c = pending[0];
-			if (c == '\x1b' && pending.Length == 1 && now - time < 0.05) return;
+			if (c == '\x1b' && pending.Length == 1 && now - pendingTime < 0.05) return;
 			if (c == '\x1b' && pending.Length > 1 && pending[1] == '[')
 			{
 				int end = pending.IndexOfAny("~ABCDHF".ToCharArray(), 2);
@@ -100,7 +100,7 @@ public static class Program
 				continue;
 			}
 			pending = pending.Substring(1);
-			if (c == '\x1b') Escape(time);
+			if (c == '\x1b') Escape(pendingTime);
 			else if (c == '\x10') Input.QueueKey(KeyCode.Pause);
 			else if (c == '\r' || c == '\n') { Input.QueueText("\n"); if (c == '\r' && pending.StartsWith("\n")) pending = pending.Substring(1); }
 			else if (c == '\b' || c == '\x7f') Input.QueueText("\b");

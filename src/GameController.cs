@@ -284,8 +284,8 @@ public class GameController : Singleton<GameController>, TextInputTarget, Typing
         else
             Instance.ProcessCommand(commandString, 1, inputMask);
 
-        // The command is applied locally first, then forwarded over the network.
-        if (IsNetworkActive)
+        // The command is applied locally first; only a client forwards it, to the server.
+        if (IsNetworkActive && !HasAuthority)
             Instance.SendInputCommand(commandString, LocalPlayerId, inputMask);
     }
 

@@ -397,6 +397,8 @@ public abstract class GameMode : MonoBehaviourExtended, TextInputTarget
 
     public virtual void Reset()
     {
+        // Pending scheduled actions of the last round end with it (the modes outlive the level).
+        StopAllCoroutines();
         running = false;
         paused = false;
         startTime = -1;

@@ -129,8 +129,8 @@ public class NetworkManager : Singleton<NetworkManager>
 
 	private void startGame()
 	{
-		// Still both ready: new settings in the meantime have reset the client's flag. The flags
-		// are spent by the start, so a second ready in the meantime starts nothing more.
+		// Checked again: new settings in the meantime reset the client's flag. The flags are spent
+		// by the start, so a second ready in the meantime starts nothing more.
 		if (IsNetworkActive && ready && otherReady)
 		{
 			ready = false;
