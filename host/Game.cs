@@ -170,8 +170,8 @@ public static class Game
 	{
 		MenuGroup page = Page(menu, name, title, col);
 		CustomFileList list = Add<CustomFileList>(Text(page.gameObject, "File", 0, 4, string.Empty), l => l.Folder = folder);
-		Entry<MenuCycleCustomFileList>(page, 6, "next", (c, e) => c.CustomFileList = list);
-		Entry<MenuCycleCustomFileList>(page, 8, "previous", (c, e) => { c.CustomFileList = list; c.Backwards = true; });
+		Entry<MenuCycleCustomFileList>(page, 6, "next", (c, e) => { c.CustomFileList = list; e.Repeatable = true; });
+		Entry<MenuCycleCustomFileList>(page, 8, "previous", (c, e) => { c.CustomFileList = list; c.Backwards = true; e.Repeatable = true; });
 		Entry<T>(page, 10, "use", (c, e) => set(c, list));
 		Show<DisplayCustomFileHint>(page.gameObject, 1 - col, 26);
 		return page;
@@ -424,8 +424,8 @@ public static class Game
 				c.MenuGroup = connecting;
 			});
 		}
-		Entry<MenuRefreshServerList>(servers, 18, "refresh");
-		Entry<MenuSwitchServerPage>(servers, 20, "next");
+		Entry<MenuRefreshServerList>(servers, 18, "refresh", (c, e) => e.Repeatable = true);
+		Entry<MenuSwitchServerPage>(servers, 20, "next", (c, e) => e.Repeatable = true);
 		MenuGroup noServers = Page(menu, "NoMatchmaking", "Servers", D2);
 		Label(noServers.gameObject, 0, 4, "No matchmaking in\nthis build: join by\naddress instead.");
 		Entry<MenuHost>(multi, 5, "host", (c, e) => { c.WaitingText = hostingText; c.MenuGroup = hosting; });
@@ -471,8 +471,8 @@ public static class Game
 		Open(players, 15, "custom", FilePage<MenuSetCustomPlayerColorScheme>(menu, "CustomPlayers", "Custom players", D4, CustomFileList.FileFolder.PlayerColors, (c, l) => c.CustomFileList = l));
 		MenuGroup resolution = Page(menu, "Resolution", "Resolution", D3);
 		TempResolution temp = Add<TempResolution>(Text(resolution.gameObject, "Resolution", 0, 4, string.Empty));
-		Entry<MenuCycleTempResolution>(resolution, 6, "next", (c, e) => c.TempResolution = temp);
-		Entry<MenuCycleTempResolution>(resolution, 8, "previous", (c, e) => { c.TempResolution = temp; c.Backwards = true; });
+		Entry<MenuCycleTempResolution>(resolution, 6, "next", (c, e) => { c.TempResolution = temp; e.Repeatable = true; });
+		Entry<MenuCycleTempResolution>(resolution, 8, "previous", (c, e) => { c.TempResolution = temp; c.Backwards = true; e.Repeatable = true; });
 		Entry<MenuSetResolution>(resolution, 10, "apply", (c, e) => c.TempResolution = temp);
 		Show<ColorSchemeDisplay>(Open(display, 5, "colours", colours).gameObject, 8, 0);
 		Show<PlayerColorSchemeDisplay>(Open(display, 7, "players", players).gameObject, 8, 0);
