@@ -1,16 +1,16 @@
-// The console around the game: arguments, keys from the terminal (or each character read from a
-// non-terminal stdin) to the engine stand-in's input, the screen grid redrawn when it changes, and
-// a real-time frame loop (~30 fps) until Application.Quit.
+// The console around the game: arguments, each character read from stdin (a terminal is switched to
+// unbuffered input with mouse reports) to the engine stand-in's input, the screen grid redrawn when
+// it changes, and a real-time frame loop (~30 fps) until Application.Quit.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using Microsoft.Win32.SafeHandles;
 using UnityEngine;
 
 public static class Program
 {
-	static readonly ConcurrentQueue<(ConsoleKeyInfo key, double time)> keys = new ConcurrentQueue<(ConsoleKeyInfo, double)>();
 	static readonly ConcurrentQueue<(char c, double time)> chars = new ConcurrentQueue<(char, double)>();
 	static readonly Stopwatch clock = Stopwatch.StartNew();
 	static double lastEscape = -1;
@@ -34,18 +34,21 @@ public static class Program
 			return 2;
 		}
 
-		Game.Boot(data, platform);
-
+		// A terminal sends each key at once, without echo, and reports left clicks as ESC [ < 0 ; col ; row M.
 		bool terminal = !Console.IsInputRedirected;
-		new Thread(() => { while (true) { if (terminal) keys.Enqueue((Console.ReadKey(true), Now)); else { int c = Console.In.Read(); if (c < 0) return; chars.Enqueue(((char)c, Now)); } } }) { IsBackground = true }.Start();
-		if (!Console.IsOutputRedirected) Console.Write("\x1b[2J\x1b[?25l");
+		if (terminal) Stty("-icanon -echo min 1");
+		TextReader stdin = new StreamReader(new FileStream(new SafeFileHandle((IntPtr)0, false), FileAccess.Read, 1));
+
+		Game.Boot(data, platform);
+		new Thread(() => { while (true) { int c = stdin.Read(); if (c < 0) return; chars.Enqueue(((char)c, Now)); } }) { IsBackground = true }.Start();
+		if (!Console.IsOutputRedirected) Console.Write("\x1b[2J\x1b[?25l" + (terminal ? "\x1b[?1000h\x1b[?1006h" : ""));
 
 		string shown = null;
 		double last = Now, lastDraw = -1;
 		while (!Engine.QuitRequested)
 		{
 			double now = Now;
-			if (terminal) PumpTerminal(); else PumpChars(now);
+			PumpChars(now);
 			if (escapeHeld && now - lastEscape > 0.15) { Input.SetHeld(KeyCode.Escape, false); escapeHeld = false; }
 			Engine.Step((float)(now - last));
 			last = now;
@@ -62,28 +65,22 @@ public static class Program
 			if (sleep > 0) Thread.Sleep(sleep);
 		}
 		if (Console.IsOutputRedirected) Console.WriteLine(Engine.ScreenText());
-		else Console.Write("\x1b[?25h\n");
+		else Console.Write("\x1b[?1000l\x1b[?1006l\x1b[?25h\n");
+		if (terminal) Stty("sane");
 		Environment.Exit(0);
 		return 0;
 	}
 
 	static double Now { get { return clock.Elapsed.TotalSeconds; } }
 
-	static void PumpTerminal()
+	static void Stty(string settings)
 	{
-		while (keys.TryDequeue(out var k))
-		{
-			if (k.key.Key == ConsoleKey.Escape) Escape(k.time);
-			else if (k.key.Key == ConsoleKey.F12) Input.QueueKey(KeyCode.F12);
-			else if (k.key.Key == ConsoleKey.P && (k.key.Modifiers & ConsoleModifiers.Control) != 0) Input.QueueKey(KeyCode.Pause);
-			else if (k.key.Key == ConsoleKey.Enter) Input.QueueText("\n");
-			else if (k.key.Key == ConsoleKey.Tab) Input.QueueText("\t");
-			else if (k.key.Key == ConsoleKey.Backspace) Input.QueueText("\b");
-			else if (k.key.KeyChar != '\0' && !char.IsControl(k.key.KeyChar)) Input.QueueText(k.key.KeyChar.ToString());
-		}
+		try { Process.Start(new ProcessStartInfo("sh", "-c \"stty " + settings + " < /dev/tty\"") { UseShellExecute = false })?.WaitForExit(); }
+		catch (Exception) { }
 	}
 
-	// Each character is a key press; ESC [ 2 4 ~ is F12, Ctrl+P (0x10) is Pause, CR, LF and CR LF are Return.
+	// Each character is a key press; ESC [ 2 4 ~ is F12, ESC [ < 0 ; col ; row M a left click on that
+	// cell of the screen grid, Ctrl+P (0x10) is Pause, CR, LF and CR LF are Return.
 	static void PumpChars(double now)
 	{
 		while (chars.TryDequeue(out var c)) { pending += c.c; pendingTime = c.time; }
@@ -93,9 +90,12 @@ public static class Program
 			if (c == '\x1b' && pending.Length == 1 && now - pendingTime < 0.05) return;
 			if (c == '\x1b' && pending.Length > 1 && pending[1] == '[')
 			{
-				int end = pending.IndexOfAny("~ABCDHF".ToCharArray(), 2);
+				int end = pending.IndexOfAny("~ABCDHFMm".ToCharArray(), 2);
 				if (end < 0) return;
+				string[] click = pending.Substring(2, end - 2).Split(';');
 				if (pending.Substring(0, end + 1) == "\x1b[24~") Input.QueueKey(KeyCode.F12);
+				else if (click[0] == "<0" && click.Length == 3 && pending[end] == 'M')
+					Input.QueueClick(new Vector3((int.Parse(click[1]) - 0.5f) * 0.6f * 16f, Screen.height - (int.Parse(click[2]) - 0.5f) * 1.2f * 16f, 0));
 				pending = pending.Substring(end + 1);
 				continue;
 			}
