@@ -241,8 +241,8 @@ public class JobTests
 	}
 
 	// Each platform is chosen once per process, so the paid and service builds run as child
-	// processes. The console start has no mouse, so Game Jolt's Login button (which the stand-in
-	// refuses) cannot be pressed there: its login panel is what shows.
+	// processes. The Game Jolt login panel is used by clicks (the terminal's mouse reports): a
+	// refused login leaves it up, Close takes it away.
 	[Fact]
 	public void Job11_PlatformsRunToTheirRefusalAndTheFreeBuildShowsItsEntries()
 	{
@@ -253,8 +253,15 @@ public class JobTests
 		using (Peer gamejolt = new Peer(platform: "gamejolt"))
 		using (Peer kongregate = new Peer(platform: "kongregate"))
 		{
-			gamejolt.Sees("Game Jolt login");
-			Assert.Contains("User Token", gamejolt.Screen);
+			gamejolt.Sees("User Token");
+			gamejolt.Keys(Click(gamejolt.Screen, "[]") + "bob");
+			gamejolt.Sees("[bob");
+			gamejolt.Keys(Click(gamejolt.Screen, "[Login]"));
+			Thread.Sleep(1000);
+			Assert.Contains("Game Jolt login", gamejolt.Screen);
+			gamejolt.Keys(Click(gamejolt.Screen, "[Close]"));
+			Thread.Sleep(1000);
+			Assert.DoesNotContain("Game Jolt login", gamejolt.Screen);
 			steam.Sees("Main menu");
 			kongregate.Sees("Main menu");
 			Thread.Sleep(500);
@@ -271,6 +278,14 @@ public class JobTests
 			Assert.Empty(Directory.GetFiles(steam.Data, "Achievements*"));
 			Assert.Empty(Directory.GetFiles(kongregate.Data, "Achievements*"));
 		}
+	}
+
+	// A left click on the first cell showing text, as the terminal reports it.
+	static string Click(string screen, string text)
+	{
+		string[] rows = screen.Split('\n');
+		int row = System.Array.FindIndex(rows, r => r.Contains(text));
+		return "\x1b[<0;" + (rows[row].IndexOf(text) + 2) + ";" + (row + 1) + "M";
 	}
 
 	[Fact]
