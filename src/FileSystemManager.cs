@@ -197,7 +197,6 @@ public class FileSystemManager : Singleton<FileSystemManager>
         if (!Directory.Exists(folder))
             return null;
 
-        name = Path.GetFileName(name);
         string exactPath = Path.Combine(folder, name);
         if (File.Exists(exactPath))
             return exactPath;
@@ -270,7 +269,7 @@ public class FileSystemManager : Singleton<FileSystemManager>
     {
         string folder = getFolder(Globals.DictionaryFolder);
         Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, Path.GetFileName(name)), content);
+        File.WriteAllText(Path.Combine(folder, name), content);
     }
 
     #endregion
