@@ -23,17 +23,6 @@ namespace UnityEngine
         {
             if (clip != null) playingUntil = loop ? double.MaxValue : Time.timeValue + clip.length / Mathf.Max(pitch, 0.01f);
         }
-
-        public void Stop() { playingUntil = double.MinValue; }
-
-        public void PlayOneShot(AudioClip oneShot) { PlayOneShot(oneShot, 1f); }
-
-        public void PlayOneShot(AudioClip oneShot, float volumeScale)
-        {
-            if (oneShot != null) playingUntil = System.Math.Max(playingUntil, Time.timeValue + oneShot.length);
-        }
-
-        public bool isPlaying { get { return Time.timeValue < playingUntil; } }
     }
 
     public sealed class Font : Object

@@ -137,8 +137,6 @@ namespace UnityEngine
 
         public static string inputString { get { return typed; } }
 
-        public static bool anyKey { get { return current.Count > 0 || typed.Length > 0; } }
-
         public static bool anyKeyDown { get { return down.Count > 0 || typed.Length > 0 || clickedThisFrame; } }
 
         public static Vector3 mousePosition { get { return mouse; } }

@@ -64,11 +64,6 @@ namespace UnityEngine
             get { return state == NetworkPeerType.Client; }
         }
 
-        public static NetworkPeerType peerType
-        {
-            get { return state; }
-        }
-
         /// <summary>This peer.</summary>
         public static NetworkPlayer player
         {

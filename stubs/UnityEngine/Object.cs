@@ -50,10 +50,6 @@ namespace UnityEngine
 
         public static void DestroyObject(Object obj) { Engine.QueueDestroy(obj, 0f); }
 
-        public static void DestroyObject(Object obj, float t) { Engine.QueueDestroy(obj, t); }
-
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
-
         // Unity keeps the whole root GameObject of the object across level loads.
         public static void DontDestroyOnLoad(Object target)
         {
@@ -150,8 +146,7 @@ namespace UnityEngine
         {
             CheckAlive();
             foreach (RequireComponentAttribute req in type.GetCustomAttributes(typeof(RequireComponentAttribute), true))
-                foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (needed != null && GetComponent(needed) == null) AddComponent(needed);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.go = this;
             components.Add(c);
@@ -339,20 +334,7 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null && routine.owner == this) routine.done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in Engine.coroutines)
-                if (c.owner == this && c.stack.Count > 0 && c.stack.ToArray()[c.stack.Count - 1] == routine) c.done = true;
-        }
-
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable
@@ -392,10 +374,6 @@ namespace UnityEngine
 
         public Transform root { get { Transform t = this; while (t.parentTr != null) t = t.parentTr; return t; } }
 
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
-
         // A direct child by name, or a path of names "A/B".
         public Transform Find(string name)
         {
@@ -410,24 +388,15 @@ namespace UnityEngine
 
         public void Translate(Vector3 translation) { position += translation; }
 
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponentAttribute : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
 
         public RequireComponentAttribute(Type requiredComponent) { m_Type0 = requiredComponent; }
-
-        public RequireComponentAttribute(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-
-        public RequireComponentAttribute(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-        {
-            m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
-        }
     }
 
     public class MissingReferenceException : Exception
