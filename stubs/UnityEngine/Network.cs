@@ -389,7 +389,6 @@ namespace UnityEngine
         private const byte StringTag = 4;
         private const byte BytesTag = 5;
         private const byte Vector3Tag = 6;
-        private const byte QuaternionTag = 7;
 
         private static void writeArgument(BinaryWriter writer, object arg)
         {
@@ -425,11 +424,6 @@ namespace UnityEngine
                 writer.Write(Vector3Tag);
                 writeVector3(writer, (Vector3)arg);
             }
-            else if (arg is Quaternion)
-            {
-                writer.Write(QuaternionTag);
-                writeQuaternion(writer, (Quaternion)arg);
-            }
             else
             {
                 throw new ArgumentException("An RPC cannot carry an argument of type " + (arg == null ? "null" : arg.GetType().Name));
@@ -453,8 +447,6 @@ namespace UnityEngine
                     return reader.ReadBytes(reader.ReadInt32());
                 case Vector3Tag:
                     return readVector3(reader);
-                case QuaternionTag:
-                    return readQuaternion(reader);
                 default:
                     throw new InvalidDataException("Unknown RPC argument tag " + tag);
             }
