@@ -10,6 +10,7 @@ public static class Game
 {
 	const float Column = 9.6f / 1024f, Row = 19.2f / 576f;
 	static string platform;
+	static bool loginPanelShown;
 
 	/// <summary>
 	/// Registers the levels and loads level 0 at the next Engine.Step. Once per process: the game
@@ -488,6 +489,14 @@ public static class Game
 		Show<OptionsGetEffectVolume>(Open(audio, 5, "effects", InputPage<MenuSetVolumeEffects>(menu, "EffectsVolume", "Effects volume", D3, "Percent:", (c, f) => c.InputField = f)).gameObject, 8, 0);
 		Show<OptionsGetMusicVolume>(Open(audio, 7, "music", music).gameObject, 8, 0);
 		Show<OptionsGetSpeechVolume>(Open(audio, 9, "speech", InputPage<MenuSetVolumeSpeech>(menu, "SpeechVolume", "Speech volume", D3, "Percent:", (c, f) => c.InputField = f)).gameObject, 8, 0);
+
+		// Game Jolt: the first main menu waits inactive under the login panel, whose Close brings it
+		// back through the singleton, looked up here while the menu is still active.
+		if (platform == "gamejolt" && !loginPanelShown && Singleton<Menu>.InstanceIsValid)
+		{
+			loginPanelShown = true;
+			root.SetActive(false);
+		}
 	}
 
 	#endregion

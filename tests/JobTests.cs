@@ -242,7 +242,7 @@ public class JobTests
 
 	// Each platform is chosen once per process, so the paid and service builds run as child
 	// processes. The Game Jolt login panel is used by clicks (the terminal's mouse reports): a
-	// refused login leaves it up, Close takes it away.
+	// refused login leaves it up, Close takes it away and brings back the menu, untouched by the typing.
 	[Fact]
 	public void Job11_PlatformsRunToTheirRefusalAndTheFreeBuildShowsItsEntries()
 	{
@@ -262,6 +262,7 @@ public class JobTests
 			gamejolt.Keys(Click(gamejolt.Screen, "[Close]"));
 			Thread.Sleep(1000);
 			Assert.DoesNotContain("Game Jolt login", gamejolt.Screen);
+			gamejolt.Say("options", "audio");
 			steam.Sees("Main menu");
 			kongregate.Sees("Main menu");
 			Thread.Sleep(500);
