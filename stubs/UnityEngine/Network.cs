@@ -39,7 +39,7 @@ namespace UnityEngine
         private static readonly List<Connection> pending = new List<Connection>();
         /// <summary>On a server: the buffered RPCs and instantiations, replayed to each new client.</summary>
         private static readonly List<byte[]> buffer = new List<byte[]>();
-        private static NetworkPlayer self;
+        private static NetworkPlayer self = makePlayer(-1, localGuid);
         private static int nextPlayerIndex;
         /// <summary>Counts starts and ends of sessions, so late results of an old one are dropped.</summary>
         private static int session;
@@ -50,7 +50,6 @@ namespace UnityEngine
 
         static Network()
         {
-            self = makePlayer(-1, localGuid, "0.0.0.0", 0);
             Engine.BeforeFrame += dispatch;
         }
 
@@ -117,7 +116,7 @@ namespace UnityEngine
             state = NetworkPeerType.Server;
             session++;
             nextPlayerIndex = 1;
-            self = makePlayer(0, localGuid, "0.0.0.0", listenPort);
+            self = makePlayer(0, localGuid);
 
             int current = session;
             Thread acceptThread = new Thread(() => acceptLoop(newListener, current));
@@ -193,16 +192,12 @@ namespace UnityEngine
                 connection.Close();
             peers.Clear();
             pending.Clear();
-            buffer.Clear();
-            allocatedViews.Clear();
             if (listener != null)
             {
                 listener.Stop();
                 listener = null;
             }
-            state = NetworkPeerType.Disconnected;
-            session++;
-            self = makePlayer(-1, localGuid, "0.0.0.0", 0);
+            endSession();
 
             if (wasConnected)
                 incoming.Enqueue(() => Engine.SendToAll("OnDisconnectedFromServer", NetworkDisconnection.Disconnected));
@@ -223,10 +218,7 @@ namespace UnityEngine
         /// </summary>
         public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
         {
-            GameObject prefabObject = prefab as GameObject;
-            if (prefabObject == null)
-                prefabObject = ((Component)prefab).gameObject;
-
+            GameObject prefabObject = (GameObject)prefab;
             string viewId = "#" + self.index + "." + (++nextViewId);
             Object clone = spawn(prefab, viewId, position, rotation);
 
@@ -246,9 +238,6 @@ namespace UnityEngine
         /// <summary>NetworkView.RPC: sends the call and, where the mode includes this peer, runs it here.</summary>
         internal static void SendRPC(NetworkView view, string name, RPCMode mode, object[] args)
         {
-            if (args == null)
-                args = new object[0];
-
             MemoryStream stream = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(stream);
             writer.Write(Rpc);
@@ -261,7 +250,7 @@ namespace UnityEngine
             send(stream.ToArray(), mode);
 
             // Sent first, so that RPCs the call itself makes reach the peers after it.
-            if (mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && state == NetworkPeerType.Server))
+            if (mode == RPCMode.Server && state == NetworkPeerType.Server)
                 invoke(view.gameObject, name, args);
         }
 
@@ -272,25 +261,15 @@ namespace UnityEngine
         /// </summary>
         private static void send(byte[] payload, RPCMode mode)
         {
-            if (state == NetworkPeerType.Server)
-            {
-                if (mode != RPCMode.Server)
-                {
-                    foreach (Connection peer in peers)
-                        peer.Send(payload);
-                }
-                if (mode == RPCMode.OthersBuffered || mode == RPCMode.AllBuffered)
-                    buffer.Add(payload);
-            }
-            else if (state == NetworkPeerType.Client)
-            {
+            if (state == NetworkPeerType.Client)
                 peers[0].Send(payload);
-            }
+            else
+                relay(null, payload, mode);
         }
 
         /// <summary>
-        /// On a server, a client's message for others goes on to the other clients (and into the
-        /// buffer when buffered).
+        /// On a server, a message for others (its own, or a client's) goes on to the clients but its
+        /// sender, and into the buffer when buffered.
         /// </summary>
         private static void relay(Connection from, byte[] payload, RPCMode mode)
         {
@@ -301,7 +280,7 @@ namespace UnityEngine
                 if (peer != from)
                     peer.Send(payload);
             }
-            if (mode == RPCMode.OthersBuffered || mode == RPCMode.AllBuffered)
+            if (mode == RPCMode.OthersBuffered)
                 buffer.Add(payload);
         }
 
@@ -313,8 +292,8 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour component in gameObject.GetComponents<MonoBehaviour>())
             {
-                MethodInfo method = findRpcMethod(component.GetType(), name, args.Length);
-                if (method == null)
+                MethodInfo method = Messages.Find(component.GetType(), name, args.Length);
+                if (method == null || !method.IsDefined(typeof(RPCAttribute), true))
                     continue;
                 try
                 {
@@ -331,19 +310,6 @@ namespace UnityEngine
                 return;
             }
             Debug.LogError("RPC call failed because the function '" + name + "' does not exist in any script attached to '" + gameObject.name + "'");
-        }
-
-        private static MethodInfo findRpcMethod(Type type, string name, int argumentCount)
-        {
-            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                foreach (MethodInfo method in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (method.Name == name && method.GetParameters().Length == argumentCount && method.IsDefined(typeof(RPCAttribute), true))
-                        return method;
-                }
-            }
-            return null;
         }
 
         /// <summary>
@@ -365,11 +331,7 @@ namespace UnityEngine
         private static Object spawn(Object prefab, string viewId, Vector3 position, Quaternion rotation)
         {
             Object clone = Object.Instantiate(prefab, position, rotation);
-            GameObject cloneObject = clone as GameObject;
-            if (cloneObject == null)
-                cloneObject = ((Component)clone).gameObject;
-
-            NetworkView view = cloneObject.GetComponent<NetworkView>();
+            NetworkView view = ((GameObject)clone).GetComponent<NetworkView>();
             if (view != null)
             {
                 view.allocatedId = viewId;
@@ -537,28 +499,25 @@ namespace UnityEngine
             }
         }
 
-        private static void accepted(TcpClient client, int forSession)
+        /// <summary>A new connection of the session, waiting for its handshake; null for an old session's.</summary>
+        private static Connection accepted(TcpClient client, int forSession)
         {
             if (forSession != session)
             {
                 client.Close();
-                return;
+                return null;
             }
             Connection connection = new Connection(client);
             pending.Add(connection);
             connection.StartReading();
+            return connection;
         }
 
         private static void connected(TcpClient client, int forSession)
         {
-            if (forSession != session)
-            {
-                client.Close();
+            Connection connection = accepted(client, forSession);
+            if (connection == null)
                 return;
-            }
-            Connection connection = new Connection(client);
-            pending.Add(connection);
-            connection.StartReading();
 
             MemoryStream stream = new MemoryStream();
             BinaryWriter writer = new BinaryWriter(stream);
@@ -601,8 +560,7 @@ namespace UnityEngine
                         from.Close();
                         return;
                     }
-                    IPEndPoint remote = (IPEndPoint)from.client.Client.RemoteEndPoint;
-                    from.player = makePlayer(nextPlayerIndex++, guid, remote.Address.ToString(), remote.Port);
+                    from.player = makePlayer(nextPlayerIndex++, guid);
                     peers.Add(from);
 
                     MemoryStream welcome = new MemoryStream();
@@ -621,10 +579,8 @@ namespace UnityEngine
                 {
                     int index = reader.ReadInt32();
                     string serverGuid = reader.ReadString();
-                    IPEndPoint local = (IPEndPoint)from.client.Client.LocalEndPoint;
-                    IPEndPoint remote = (IPEndPoint)from.client.Client.RemoteEndPoint;
-                    self = makePlayer(index, localGuid, local.Address.ToString(), local.Port);
-                    from.player = makePlayer(0, serverGuid, remote.Address.ToString(), remote.Port);
+                    self = makePlayer(index, localGuid);
+                    from.player = makePlayer(0, serverGuid);
                     pending.Remove(from);
                     peers.Add(from);
                     state = NetworkPeerType.Client;
@@ -694,24 +650,28 @@ namespace UnityEngine
             }
             else
             {
-                buffer.Clear();
-                allocatedViews.Clear();
-                state = NetworkPeerType.Disconnected;
-                session++;
-                self = makePlayer(-1, localGuid, "0.0.0.0", 0);
+                endSession();
                 Engine.SendToAll("OnDisconnectedFromServer", reason);
             }
         }
 
+        /// <summary>Back to no session: what it buffered and allocated is forgotten.</summary>
+        private static void endSession()
+        {
+            buffer.Clear();
+            allocatedViews.Clear();
+            state = NetworkPeerType.Disconnected;
+            session++;
+            self = makePlayer(-1, localGuid);
+        }
+
         #endregion
 
-        private static NetworkPlayer makePlayer(int index, string guid, string ipAddress, int port)
+        private static NetworkPlayer makePlayer(int index, string guid)
         {
             NetworkPlayer result = new NetworkPlayer();
             result.index = index;
             result.guid = guid;
-            result.ipAddress = ipAddress;
-            result.port = port;
             result.externalIP = UnassignedAddress;
             result.externalPort = 0;
             return result;
@@ -725,7 +685,6 @@ namespace UnityEngine
         {
             public readonly TcpClient client;
             private readonly NetworkStream stream;
-            private readonly object sendLock = new object();
             public NetworkPlayer player;
             /// <summary>Set on the main thread once the connection is over; later messages are ignored.</summary>
             public volatile bool closed;
@@ -769,19 +728,16 @@ namespace UnityEngine
 
             public void Send(byte[] payload)
             {
-                lock (sendLock)
+                try
                 {
-                    try
-                    {
-                        byte[] length = new byte[4];
-                        BinaryPrimitives.WriteInt32LittleEndian(length, payload.Length);
-                        stream.Write(length, 0, length.Length);
-                        stream.Write(payload, 0, payload.Length);
-                    }
-                    catch (Exception)
-                    {
-                        // A broken connection is noticed by the reading thread.
-                    }
+                    byte[] length = new byte[4];
+                    BinaryPrimitives.WriteInt32LittleEndian(length, payload.Length);
+                    stream.Write(length, 0, length.Length);
+                    stream.Write(payload, 0, payload.Length);
+                }
+                catch (Exception)
+                {
+                    // A broken connection is noticed by the reading thread.
                 }
             }
 

@@ -14,10 +14,6 @@ namespace UnityEngine
         Others = 1,
         /// <summary>Everyone but the sender, and kept for players who connect later.</summary>
         OthersBuffered = 5,
-        /// <summary>Everyone, the sender included.</summary>
-        All = 2,
-        /// <summary>Everyone, the sender included, and kept for players who connect later.</summary>
-        AllBuffered = 6,
     }
 
     public enum NetworkConnectionError
@@ -52,16 +48,9 @@ namespace UnityEngine
     {
         internal int index;
         public string guid;
-        public string ipAddress;
-        public int port;
         /// <summary>The address a NAT facilitator would report; there is none here.</summary>
         public string externalIP;
         public int externalPort;
-
-        public override string ToString()
-        {
-            return index.ToString();
-        }
     }
 
     /// <summary>Marks a method that NetworkView.RPC may call.</summary>

@@ -18,7 +18,7 @@ namespace UnityEngine
 
         /// <summary>
         /// Calls the [RPC] method of that name on this object's scripts at the peers the mode names.
-        /// Arguments may be int, float, bool, string, byte[], Vector3 and Quaternion.
+        /// Arguments may be int, float, bool, string, byte[] and Vector3.
         /// </summary>
         public void RPC(string name, RPCMode mode, params object[] args)
         {

@@ -8,7 +8,6 @@ namespace UnityEngine
     public sealed class Ping
     {
         private volatile bool done;
-        private volatile int roundTrip = -1;
 
         public Ping(string address)
         {
@@ -20,10 +19,7 @@ namespace UnityEngine
                     {
                         PingReply reply = await ping.SendPingAsync(address);
                         if (reply.Status == IPStatus.Success)
-                        {
-                            roundTrip = (int)reply.RoundtripTime;
                             done = true;
-                        }
                     }
                 }
                 catch (Exception)
@@ -37,12 +33,6 @@ namespace UnityEngine
         public bool isDone
         {
             get { return done; }
-        }
-
-        /// <summary>The round trip in milliseconds, -1 until a reply has come back.</summary>
-        public int time
-        {
-            get { return roundTrip; }
         }
     }
 }

@@ -47,32 +47,21 @@ namespace UnityEngine
             }
         }
 
-        public bool isDone
-        {
-            get { lock (stateLock) return done; }
-        }
-
         /// <summary>Null while loading and after success; the reason once the request has failed.</summary>
         public string error
         {
             get { lock (stateLock) return errorText; }
         }
 
-        /// <summary>The response body (empty until done).</summary>
-        public byte[] bytes
-        {
-            get { lock (stateLock) return content; }
-        }
-
         /// <summary>The response body as UTF-8 text (empty until done).</summary>
         public string text
         {
-            get { return Encoding.UTF8.GetString(bytes); }
+            get { lock (stateLock) return Encoding.UTF8.GetString(content); }
         }
 
         bool IYieldInstruction.KeepWaiting
         {
-            get { return !isDone; }
+            get { lock (stateLock) return !done; }
         }
     }
 }
