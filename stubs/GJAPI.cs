@@ -1,20 +1,11 @@
 // Stand-in for the Game Jolt API for Unity (GJAPI). Game Jolt is a sign-in service that these
-// machines do not have: Init only records its arguments, Users.Verify answers through
+// machines do not have: Init does nothing, Users.Verify answers through
 // VerifyCallback that the user could not be verified, and scores, trophies and sessions are not
 // sent anywhere (GameJoltStatistics only sends them after a successful verification anyway).
 public static class GJAPI
 {
-    public static int GameId { get; private set; }
-    public static string PrivateKey { get; private set; }
-    public static bool Verbose { get; private set; }
-    public static int Version { get; private set; }
-
     public static void Init(int gameId, string privateKey, bool verbose, int version)
     {
-        GameId = gameId;
-        PrivateKey = privateKey;
-        Verbose = verbose;
-        Version = version;
     }
 
     public static class Users

@@ -81,7 +81,7 @@ public class iTween
     public static void ScaleUpdate(GameObject target, Hashtable args)
     {
         Vector3 from = target.transform.localScale;
-        Vector3 to = new Vector3(Number(args, "x", from.x), Number(args, "y", from.y), Number(args, "z", from.z));
+        Vector3 to = new Vector3(Number(args, "x", from.x), Number(args, "y", from.y), from.z);
         float share = UpdateShare(Number(args, "time", 0f));
         target.transform.localScale = from + (to - from) * share;
     }
@@ -132,7 +132,7 @@ public class iTween
     /// </summary>
     public static void FadeFrom(GameObject target, Hashtable args)
     {
-        float from = Number(args, args.Contains("alpha") ? "alpha" : "amount", 0f);
+        float from = Number(args, "alpha", 0f);
         List<Fader> faders = Fader.Collect(target);
         foreach (Fader fader in faders)
         {
@@ -192,8 +192,7 @@ public class iTween
     // ---- sound ----
 
     /// <summary>
-    /// Plays `audioclip` once on the object's AudioSource (added if it has none) at `pitch` and
-    /// `volume`, and completes when the clip's length has passed.
+    /// There is no sound device: completes when the length of `audioclip` has passed.
     /// </summary>
     public static void Stab(GameObject target, Hashtable args)
     {
@@ -201,18 +200,6 @@ public class iTween
         Hashtable timed = new Hashtable(args);
         timed["time"] = clip != null ? clip.length : 0f;
         iTweenTween tween = Add(target, "stab", timed);
-        tween.begin = delegate
-        {
-            AudioSource source = target.GetComponent<AudioSource>();
-            if (source == null)
-            {
-                source = target.AddComponent<AudioSource>();
-            }
-            source.clip = clip;
-            source.pitch = Number(args, "pitch", 1f);
-            source.volume = Number(args, "volume", 1f);
-            source.Play();
-        };
         tween.apply = delegate (float f) { };
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for Steamworks.NET (the Steam API): Steam is a sign-in and ownership service that
 // these machines do not have, so nothing here talks to Steam and nothing answers as if it did.
-// Callback<T> and CallResult<T> keep their handler and the call they wait for, and never fire,
-// because no Steam client is there to send anything. The result structs carry the fields that
+// Callback<T> and CallResult<T> ignore their handler and never fire, because no Steam client is
+// there to send anything. The result structs carry the fields that
 // SteamStatistics reads.
 namespace Steamworks
 {
@@ -10,16 +10,9 @@ namespace Steamworks
     {
         public delegate void DispatchDelegate(T param);
 
-        private readonly DispatchDelegate func;
-
-        private Callback(DispatchDelegate func)
-        {
-            this.func = func;
-        }
-
         public static Callback<T> Create(DispatchDelegate func)
         {
-            return new Callback<T>(func);
+            return new Callback<T>();
         }
     }
 
@@ -28,24 +21,14 @@ namespace Steamworks
     {
         public delegate void APIDispatchDelegate(T param, bool bIOFailure);
 
-        private readonly APIDispatchDelegate func;
-
-        private SteamAPICall_t call;
-
-        private CallResult(APIDispatchDelegate func)
-        {
-            this.func = func;
-        }
-
         public static CallResult<T> Create(APIDispatchDelegate func)
         {
-            return new CallResult<T>(func);
+            return new CallResult<T>();
         }
 
         /// <summary>Waits for the given call; no result ever comes.</summary>
         public void Set(SteamAPICall_t hAPICall)
         {
-            call = hAPICall;
         }
     }
 

@@ -55,11 +55,6 @@ namespace Steamworks
     public struct AppId_t
     {
         public uint m_AppId;
-
-        public AppId_t(uint value)
-        {
-            m_AppId = value;
-        }
     }
 
     /// <summary>A game id made from an application id; as a number it is that application id.</summary>
@@ -81,12 +76,10 @@ namespace Steamworks
     /// <summary>The handle of an asynchronous call; 0 is no call.</summary>
     public struct SteamAPICall_t
     {
-        public ulong m_SteamAPICall;
     }
 
     /// <summary>The handle of a leaderboard; 0 is none.</summary>
     public struct SteamLeaderboard_t
     {
-        public ulong m_SteamLeaderboard;
     }
 }

@@ -10,40 +10,24 @@ namespace UnityEngine
         public float length { get { return 0.5f; } }
     }
 
-    // No sound device: playing only marks the source busy for the clip's length.
+    // No sound device: a source plays nothing.
     public sealed class AudioSource : Behaviour
     {
-        public AudioClip clip;
-        public float volume = 1f;
-        public float pitch = 1f;
-        public bool loop;
-        double playingUntil = double.MinValue;
-
-        public void Play()
-        {
-            if (clip != null) playingUntil = loop ? double.MaxValue : Time.timeValue + clip.length / Mathf.Max(pitch, 0.01f);
-        }
     }
 
     public sealed class Font : Object
     {
-        public Font() { }
-
         public Font(string name) { this.name = name; }
     }
 
     public class Texture : Object
     {
-        public int width { get; protected set; }
-        public int height { get; protected set; }
     }
 
     public sealed class Texture2D : Texture
     {
         public Texture2D(int width, int height)
         {
-            this.width = width;
-            this.height = height;
         }
     }
 
@@ -59,7 +43,5 @@ namespace UnityEngine
         public TextAsset(string text) { content = text; }
 
         public string text { get { return content; } }
-
-        public override string ToString() { return content; }
     }
 }

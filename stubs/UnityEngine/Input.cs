@@ -44,7 +44,6 @@ namespace UnityEngine
                         case '\x1b': e.key = KeyCode.Escape; break;
                         default:
                             if (char.IsControl(ch)) continue;
-                            e.key = KeyFor(ch);
                             e.character = ch;
                             break;
                     }
@@ -52,11 +51,10 @@ namespace UnityEngine
                 }
         }
 
-        // Pressed for one frame (GetKeyDown and GetKey), released the next (GetKeyUp). Keys that type a
-        // character (letters, digits, Space, Return, Backspace) add it to inputString.
+        // Pressed for one frame (GetKeyDown and GetKey), released the next (GetKeyUp).
         public static void QueueKey(KeyCode key)
         {
-            lock (gate) queue.Enqueue(new Event { key = key, character = CharFor(key) });
+            lock (gate) queue.Enqueue(new Event { key = key });
         }
 
         // GetKey is true while held; GetKeyDown on the first frame, GetKeyUp on the frame after release.
@@ -73,21 +71,6 @@ namespace UnityEngine
         public static void QueueClick(Vector3 screenPos)
         {
             lock (gate) queue.Enqueue(new Event { click = true, position = screenPos });
-        }
-
-        static KeyCode KeyFor(char ch)
-        {
-            if (ch >= 'A' && ch <= 'Z') return (KeyCode)(ch + 32);
-            if (ch < 128 && Enum.IsDefined(typeof(KeyCode), (int)ch)) return (KeyCode)ch;
-            return KeyCode.None;
-        }
-
-        static char CharFor(KeyCode key)
-        {
-            if (key == KeyCode.Return || key == KeyCode.KeypadEnter) return '\n';
-            if (key == KeyCode.Backspace) return '\b';
-            int code = (int)key;
-            return code >= 32 && code < 127 ? (char)code : '\0';
         }
 
         #endregion
@@ -144,22 +127,11 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) { return button == 0 && clickedThisFrame; }
     }
 
-    // Unity's key codes (the same numbers as Unity; ASCII keys use their character code).
+    // Unity's key codes that the game and the host use (the same numbers as Unity).
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
-        Exclaim = 33, DoubleQuote = 34, Hash = 35, Dollar = 36, Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41,
-        Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64,
-        LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127,
-        KeypadEnter = 271,
-        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281,
-        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
-        Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
+        Backspace = 8, Tab = 9, Return = 13, Pause = 19, Escape = 27,
+        F12 = 293,
     }
 }
