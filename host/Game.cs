@@ -69,9 +69,9 @@ public static class Game
 		return t;
 	}
 
-	static GUITexture Texture(GameObject parent, string name, Rect inset, float alpha = 0f)
+	static GUITexture Texture(GameObject parent, string name, Rect inset)
 	{
-		return Add<GUITexture>(Obj(name, parent), t => { t.pixelInset = inset; t.color = new Color(0.5f, 0.5f, 0.5f, alpha); });
+		return Add<GUITexture>(Obj(name, parent), t => { t.pixelInset = inset; t.color = new Color(0.5f, 0.5f, 0.5f, 0f); });
 	}
 
 	static Color C(float r, float g, float b) { return new Color(r, g, b, 1f); }
@@ -158,12 +158,21 @@ public static class Game
 		return Add<InputEntry>(go, i => { i.InputField = field; i.Callback = callback; });
 	}
 
-	static MenuGroup YesNo<T>(Menu menu, string name, string title, float col, Action<T, MenuEntry, bool> set) where T : MenuEntryCallback
+	// A page of choices, a word every other row; set gets the index of the word.
+	static MenuGroup Choices<T>(Menu menu, string name, string title, float col, string[] words, Action<T, MenuEntry, int> set) where T : MenuEntryCallback
 	{
 		MenuGroup page = Page(menu, name, title, col);
-		Entry<T>(page, 5, "yes", (c, e) => set(c, e, true));
-		Entry<T>(page, 7, "no", (c, e) => set(c, e, false));
+		for (int i = 0; i < words.Length; i++)
+		{
+			int index = i;
+			Entry<T>(page, 5 + 2 * i, words[i], (c, e) => set(c, e, index));
+		}
 		return page;
+	}
+
+	static MenuGroup YesNo<T>(Menu menu, string name, string title, float col, Action<T, MenuEntry, bool> set) where T : MenuEntryCallback
+	{
+		return Choices<T>(menu, name, title, col, new[] { "yes", "no" }, (c, e, i) => set(c, e, i == 0));
 	}
 
 	// A page to pick a custom file from a folder of the data folder.
@@ -187,7 +196,14 @@ public static class Game
 		return word;
 	}
 
+	// A word of the intro or the credits, centred in its row.
+	static WordTargetMenu MenuWord(GameObject parent, string name, float row)
+	{
+		return Word<WordTargetMenu>(Obj(name, parent, 53, row));
+	}
+
 	static string[] ModeNames = { "Attention", "Creativity", "Guess", "Lines", "Projectiles" };
+	static string[] ModeWords = Array.ConvertAll(ModeNames, n => n.ToLowerInvariant());
 
 	#endregion
 
@@ -201,10 +217,10 @@ public static class Game
 		Intro intro = Add<Intro>(Obj("Intro", null), i => i.IntroMusic = new AudioClip("intro"));
 		intro.AnimationSpecs = new[]
 		{
-			new WordAnimation.AnimationSpec { Word = "typing", Start = 0.5f, DurationLocal = 1.2f, DurationRemote = 1.5f, WordTarget = Word<WordTargetMenu>(Obj("Typing", intro.gameObject, 53, 11)) },
-			new WordAnimation.AnimationSpec { Word = "duel", Start = 1.5f, DurationLocal = 1.1f, DurationRemote = 0.9f, WordTarget = Word<WordTargetMenu>(Obj("Duel", intro.gameObject, 53, 15)) },
+			new WordAnimation.AnimationSpec { Word = "typing", Start = 0.5f, DurationLocal = 1.2f, DurationRemote = 1.5f, WordTarget = MenuWord(intro.gameObject, "Typing", 11) },
+			new WordAnimation.AnimationSpec { Word = "duel", Start = 1.5f, DurationLocal = 1.1f, DurationRemote = 0.9f, WordTarget = MenuWord(intro.gameObject, "Duel", 15) },
 		};
-		intro.AppearSpecs = new[] { new WordAnimation.AppearSpec { Word = "press any key", Start = 3.5f, WordTarget = Word<WordTargetMenu>(Obj("Key", intro.gameObject, 53, 22)) } };
+		intro.AppearSpecs = new[] { new WordAnimation.AppearSpec { Word = "press any key", Start = 3.5f, WordTarget = MenuWord(intro.gameObject, "Key", 22) } };
 		Add<InitialisationFinished>(Obj("InitialisationFinished", null), f => { f.delay = 6f; f.LevelToLoad = "Menu"; });
 	}
 
@@ -301,7 +317,6 @@ public static class Game
 	static void EffectsPrefabs(EffectsManager e)
 	{
 		e.dummyPrefab = Engine.CreatePrefab("SoundDummy");
-		e.dummyPrefab.AddComponent<AudioSource>();
 		foreach (System.Reflection.FieldInfo f in typeof(EffectsManager).GetFields())
 			if (f.FieldType == typeof(AudioClip)) f.SetValue(e, new AudioClip(f.Name));
 
@@ -340,21 +355,19 @@ public static class Game
 	static GameMode[] Modes(GameObject controller)
 	{
 		InputField field = Add<InputField>(Add<GUIText>(Engine.CreatePrefab("InputField"), t => t.anchor = TextAnchor.LowerCenter));
-		FieldIndicator fieldIndicator = Add<FieldIndicator>(Engine.CreatePrefab("FieldIndicator"), f =>
+		FieldIndicator fieldIndicator = Prefab<FieldIndicator>(f =>
 		{
-			f.gameObject.AddComponent<NetworkView>();
 			f.ScaleTexture = Add<ScaleTexture>(f);
 			f.GetComponent<GUITexture>().pixelInset = new Rect(-40f, -40f, 80f, 80f);
-		});
-		LineIndicator lineIndicator = Add<LineIndicator>(Engine.CreatePrefab("LineIndicator"), l =>
+		}, true).GetComponent<FieldIndicator>();
+		LineIndicator lineIndicator = Prefab<LineIndicator>(l =>
 		{
-			l.gameObject.AddComponent<NetworkView>();
 			l.TextureHoriz = new Texture2D(1, 1);
 			l.TextureVert = new Texture2D(1, 1);
 			l.TextureDiag = new Texture2D(1, 1);
 			l.Direction1 = Texture(l.gameObject, "Direction1", new Rect(-4f, -4f, 8f, 8f));
 			l.Direction2 = Texture(l.gameObject, "Direction2", new Rect(-4f, -4f, 8f, 8f));
-		});
+		}, true).GetComponent<LineIndicator>();
 		Network.RegisterPrefab(fieldIndicator.gameObject);
 		Network.RegisterPrefab(lineIndicator.gameObject);
 
@@ -454,13 +467,7 @@ public static class Game
 			c.NoAchievements = Add<MenuAddGroup>(e, a => a.MenuGroup = noOnline);
 		}).gameObject, 7, 0);
 
-		MenuGroup colours = Page(menu, "Colours", "Colours", D3);
-		string[] schemes = { "white", "black", "solarized", "lunarized" };
-		for (int i = 0; i < schemes.Length; i++)
-		{
-			int index = i;
-			Entry<MenuSetColorScheme>(colours, 5 + 2 * i, schemes[i], (c, e) => c.SchemeIndex = index);
-		}
+		MenuGroup colours = Choices<MenuSetColorScheme>(menu, "Colours", "Colours", D3, new[] { "white", "black", "solarized", "lunarized" }, (c, e, i) => c.SchemeIndex = i);
 		Open(colours, 13, "custom", FilePage<MenuSetCustomColorScheme>(menu, "CustomColours", "Custom colours", D4, CustomFileList.FileFolder.GeneralColors, (c, l) => c.CustomFileList = l));
 		MenuGroup players = Page(menu, "Players", "Player colours", D3);
 		string[] playerSchemes = { "green", "purple", "orange", "blue", "magenta" }, playerNames = { "-orange", "-yellow", "-yellow", "-red", "-violet" };
@@ -522,31 +529,14 @@ public static class Game
 		lobby.ForceInputEntry = false;
 		lobby.InputEntry = InputAt<MenuChat>(lobby.gameObject, 77, 28, (c, f) => { c.InputField = f; c.ChatDisplay = chatDisplay; });
 
-		MenuGroup modes = Page(menu, "Modes", "Mode", D1);
-		for (int i = 0; i < ModeNames.Length; i++)
-		{
-			int mode = i;
-			Entry<MenuSetMode>(modes, 5 + 2 * i, ModeNames[i].ToLowerInvariant(), (c, e) => { c.Mode = mode; c.MenuEntry = e; c.InfoText = Info(e); });
-		}
+		MenuGroup modes = Choices<MenuSetMode>(menu, "Modes", "Mode", D1, ModeWords, (c, e, i) => { c.Mode = i; c.MenuEntry = e; c.InfoText = Info(e); });
 		MenuGroup victory = Page(menu, "Victory", "Victory", D1);
 		MenuGroup timeLimit = InputPage<MenuSetTimelimit>(menu, "TimeLimit", "Time limit", D2, "Minutes:", (c, f) => c.InputField = f);
 		MenuGroup scoreLimit = InputPage<MenuSetScorelimit>(menu, "ScoreLimit", "Score limit", D2, "Points:", (c, f) => c.InputField = f);
 		Entry<MenuSetVictory>(victory, 5, "time", (c, e) => { c.VictoryCondition = VictoryCondition.Timelimit; c.MenuGroup = timeLimit; c.MenuEntry = e; c.InfoText = Info(e); });
 		Entry<MenuSetVictory>(victory, 7, "score", (c, e) => { c.VictoryCondition = VictoryCondition.Scorelimit; c.MenuGroup = scoreLimit; c.MenuEntry = e; c.InfoText = Info(e); });
-		MenuGroup combo = Page(menu, "Combo", "Combo", D1);
-		string[] combos = { "none", "weak", "medium", "strong" };
-		for (int i = 0; i < combos.Length; i++)
-		{
-			ComboModifier modifier = (ComboModifier)i;
-			Entry<MenuSetCombo>(combo, 5 + 2 * i, combos[i], (c, e) => { c.ComboModifier = modifier; c.MenuEntry = e; c.InfoText = Info(e); });
-		}
-		MenuGroup dictionary = Page(menu, "Dictionary", "Dictionary", D1);
-		string[] dictionaries = { "british english", "american english", "german" };
-		for (int i = 0; i < dictionaries.Length; i++)
-		{
-			int id = i;
-			Entry<MenuSetDictionary>(dictionary, 5 + 2 * i, dictionaries[i], (c, e) => { c.Dictionary = id; c.MenuEntry = e; c.InfoText = Info(e); });
-		}
+		MenuGroup combo = Choices<MenuSetCombo>(menu, "Combo", "Combo", D1, new[] { "none", "weak", "medium", "strong" }, (c, e, i) => { c.ComboModifier = (ComboModifier)i; c.MenuEntry = e; c.InfoText = Info(e); });
+		MenuGroup dictionary = Choices<MenuSetDictionary>(menu, "Dictionary", "Dictionary", D1, new[] { "british english", "american english", "german" }, (c, e, i) => { c.Dictionary = i; c.MenuEntry = e; c.InfoText = Info(e); });
 		MenuGroup customDictionary = FilePage<MenuSetCustomDictionary>(menu, "CustomDictionary", "Custom dictionary", D2, CustomFileList.FileFolder.Dictionaries, (c, l) => c.TempDictionary = l);
 		Entry<MenuAddGroupCustomDict>(dictionary, 11, "custom", (c, e) => { c.MenuGroup = customDictionary; c.MenuEntry = e; c.InfoText = Info(e); });
 		MenuGroup length = Page(menu, "Length", "Word length", D1);
@@ -628,33 +618,26 @@ public static class Game
 
 		GameObject over = Obj("GameOverScreen", null, 0, 0, 4f);
 		GUIText t(string name, float col, float row, string text, TextAnchor anchor = TextAnchor.UpperCenter) { return Text(over, name, col, row, text, anchor, 0f); }
+		// A row of statistics: its title, the local player's value and the other's.
+		void row(string name, float r, string title, out GUIText titleText, out GUIText own, out GUIText other)
+		{
+			titleText = t(name + "Title", 50, r, title, TextAnchor.UpperRight);
+			own = t(name + "Own", 60, r, string.Empty);
+			other = t(name + "Other", 75, r, string.Empty);
+		}
 		Add<GameOverScreen>(over, s =>
 		{
 			s.Result = t("Result", 53, 3, string.Empty);
 			s.Time = t("Time", 53, 4, string.Empty);
 			s.HeadOwn = t("HeadOwn", 60, 6, "You");
 			s.HeadOther = t("HeadOther", 75, 6, "Opponent");
-			s.ScoreTitle = t("ScoreTitle", 50, 8, "Score:", TextAnchor.UpperRight);
-			s.ScoreOwn = t("ScoreOwn", 60, 8, string.Empty);
-			s.ScoreOther = t("ScoreOther", 75, 8, string.Empty);
-			s.AccuracyTitle = t("AccuracyTitle", 50, 10, "Accuracy:", TextAnchor.UpperRight);
-			s.AccuracyOwn = t("AccuracyOwn", 60, 10, string.Empty);
-			s.AccuracyOther = t("AccuracyOther", 75, 10, string.Empty);
-			s.GWPMTitle = t("GWPMTitle", 50, 12, "Gross WPM:", TextAnchor.UpperRight);
-			s.GWPMOwn = t("GWPMOwn", 60, 12, string.Empty);
-			s.GWPMOther = t("GWPMOther", 75, 12, string.Empty);
-			s.NWPMTitle = t("NWPMTitle", 50, 14, "Net WPM:", TextAnchor.UpperRight);
-			s.NWPMOwn = t("NWPMOwn", 60, 14, string.Empty);
-			s.NWPMOther = t("NWPMOther", 75, 14, string.Empty);
-			s.PerfectWordsTitle = t("PerfectWordsTitle", 50, 16, "Perfect words:", TextAnchor.UpperRight);
-			s.PerfectWordsOwn = t("PerfectWordsOwn", 60, 16, string.Empty);
-			s.PerfectWordsOther = t("PerfectWordsOther", 75, 16, string.Empty);
-			s.HighestSeriesTitle = t("HighestSeriesTitle", 50, 18, "Highest series:", TextAnchor.UpperRight);
-			s.HighestSeriesOwn = t("HighestSeriesOwn", 60, 18, string.Empty);
-			s.HighestSeriesOther = t("HighestSeriesOther", 75, 18, string.Empty);
-			s.ModeSpecificTitle = t("ModeSpecificTitle", 50, 20, string.Empty, TextAnchor.UpperRight);
-			s.ModeSpecificOwn = t("ModeSpecificOwn", 60, 20, string.Empty);
-			s.ModeSpecificOther = t("ModeSpecificOther", 75, 20, string.Empty);
+			row("Score", 8, "Score:", out s.ScoreTitle, out s.ScoreOwn, out s.ScoreOther);
+			row("Accuracy", 10, "Accuracy:", out s.AccuracyTitle, out s.AccuracyOwn, out s.AccuracyOther);
+			row("GWPM", 12, "Gross WPM:", out s.GWPMTitle, out s.GWPMOwn, out s.GWPMOther);
+			row("NWPM", 14, "Net WPM:", out s.NWPMTitle, out s.NWPMOwn, out s.NWPMOther);
+			row("PerfectWords", 16, "Perfect words:", out s.PerfectWordsTitle, out s.PerfectWordsOwn, out s.PerfectWordsOther);
+			row("HighestSeries", 18, "Highest series:", out s.HighestSeriesTitle, out s.HighestSeriesOwn, out s.HighestSeriesOther);
+			row("ModeSpecific", 20, string.Empty, out s.ModeSpecificTitle, out s.ModeSpecificOwn, out s.ModeSpecificOther);
 			s.ModeSpecificShared = t("ModeSpecificShared", 67, 20, string.Empty);
 			s.Info = t("Info", 53, 22, "Type a word below to go on.");
 			s.Background = Texture(over, "Background", new Rect(0f, -576f, 1024f, 576f));
@@ -663,12 +646,7 @@ public static class Game
 		GameMenu menu = Add<GameMenu>(Obj("Menu", null, 0, 0, 5f));
 		menu.Background = Texture(menu.gameObject, "Background", new Rect(0f, -576f, 1024f, 576f));
 		MenuGroup pause = menu.InitialMenuGroup = Page(menu, "Paused", "Paused", D0);
-		MenuGroup modes = Page(menu, "Modes", "Switch mode", D4);
-		for (int i = 0; i < ModeNames.Length; i++)
-		{
-			int mode = i;
-			Entry<MenuSwitchMode>(modes, 5 + 2 * i, ModeNames[i].ToLowerInvariant(), (c, e) => { c.Mode = mode; c.MenuEntry = e; });
-		}
+		MenuGroup modes = Choices<MenuSwitchMode>(menu, "Modes", "Switch mode", D4, ModeWords, (c, e, i) => { c.Mode = i; c.MenuEntry = e; });
 		Entry<MenuRestart>(pause, 5, "restart", (c, e) => c.menuEntry = e);
 		Open(pause, 7, "switch", modes);
 		Entry<MenuExit>(pause, 9, "exit");
@@ -690,17 +668,16 @@ public static class Game
 	{
 		Common();
 		Outro outro = Add<Outro>(Obj("Outro", null));
-		WordTargetMenu word(string name, float row) { return Word<WordTargetMenu>(Obj(name, outro.gameObject, 53, row)); }
 		outro.AnimationSpecs = new[]
 		{
-			new WordAnimation.AnimationSpec { Word = "thanks", Start = 0.5f, DurationLocal = 1.2f, DurationRemote = 1.4f, WordTarget = word("Thanks", 4) },
-			new WordAnimation.AnimationSpec { Word = "for", Start = 1.2f, DurationLocal = 0.6f, DurationRemote = 0.8f, WordTarget = word("For", 7) },
-			new WordAnimation.AnimationSpec { Word = "playing", Start = 1.8f, DurationLocal = 1.3f, DurationRemote = 1.2f, WordTarget = word("Playing", 10) },
+			new WordAnimation.AnimationSpec { Word = "thanks", Start = 0.5f, DurationLocal = 1.2f, DurationRemote = 1.4f, WordTarget = MenuWord(outro.gameObject, "Thanks", 4) },
+			new WordAnimation.AnimationSpec { Word = "for", Start = 1.2f, DurationLocal = 0.6f, DurationRemote = 0.8f, WordTarget = MenuWord(outro.gameObject, "For", 7) },
+			new WordAnimation.AnimationSpec { Word = "playing", Start = 1.8f, DurationLocal = 1.3f, DurationRemote = 1.2f, WordTarget = MenuWord(outro.gameObject, "Playing", 10) },
 		};
 		outro.AppearSpecs = new WordAnimation.AppearSpec[0];
-		outro.WordTargetURL = word("URL", 14);
-		outro.WordTargetRelease = word("Release", 17);
-		outro.WordTargetMusic = word("Music", 20);
+		outro.WordTargetURL = MenuWord(outro.gameObject, "URL", 14);
+		outro.WordTargetRelease = MenuWord(outro.gameObject, "Release", 17);
+		outro.WordTargetMusic = MenuWord(outro.gameObject, "Music", 20);
 
 		Menu menu = Add<Menu>(Obj("Menu", null));
 		MenuGroup page = menu.InitialMenuGroup = Page(menu, "Credits", null, 0);

@@ -20,7 +20,7 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
-		string data = Path.Combine(Directory.GetCurrentDirectory(), "data"), platform = "free";
+		string data = Engine.DataPath, platform = "free";
 		bool ok = args.Length % 2 == 0;
 		for (int i = 0; ok && i < args.Length; i += 2)
 		{
@@ -52,9 +52,9 @@ public static class Program
 			if (escapeHeld && now - lastEscape > 0.15) { Input.SetHeld(KeyCode.Escape, false); escapeHeld = false; }
 			Engine.Step((float)(now - last));
 			last = now;
-			string screen = Engine.ScreenText();
 			// A terminal is redrawn in place; piped output gets the changed screen at most 4 times a second.
-			if (screen != shown && (!Console.IsOutputRedirected || now - lastDraw >= 0.25))
+			string screen = Console.IsOutputRedirected && now - lastDraw < 0.25 ? shown : Engine.ScreenText();
+			if (screen != shown)
 			{
 				shown = screen;
 				lastDraw = now;
@@ -103,8 +103,7 @@ public static class Program
 			if (c == '\x1b') Escape(pendingTime);
 			else if (c == '\x10') Input.QueueKey(KeyCode.Pause);
 			else if (c == '\r' || c == '\n') { Input.QueueText("\n"); if (c == '\r' && pending.StartsWith("\n")) pending = pending.Substring(1); }
-			else if (c == '\b' || c == '\x7f') Input.QueueText("\b");
-			else if (c == '\t' || !char.IsControl(c)) Input.QueueText(c.ToString());
+			else Input.QueueText(c == '\x7f' ? "\b" : c.ToString());
 		}
 	}
 
