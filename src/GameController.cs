@@ -285,7 +285,7 @@ public class GameController : Singleton<GameController>, TextInputTarget, Typing
             Instance.ProcessCommand(commandString, 1, inputMask);
 
         // The command is applied locally first; only a client forwards it, to the server.
-        if (IsNetworkActive && !HasAuthority)
+        if (!HasAuthority)
             Instance.SendInputCommand(commandString, LocalPlayerId, inputMask);
     }
 

@@ -154,7 +154,7 @@ public class GameModeLines : GameMode
     {
         BetweenGames = true;
 
-        foreach (int wordId in wordTargetsAllById.Keys.ToList())
+        foreach (int wordId in wordTargetsAllById.Keys)
         {
             WordTargetManager.DestroyWord(wordId);
         }

@@ -121,7 +121,8 @@ public class GameModeProjectiles : GameMode
             }
         }
 
-        // Removal is deferred so the dictionary is not changed while it is being iterated.
+        // Every word moves and records its distance before any arrival scores (a score may end the
+        // round, which reads the distances).
         foreach (int arrivedWordTargetId in arrivedWordTargetIds)
         {
             int targetPlayerId = wordTargetsAllById[arrivedWordTargetId].GetTargetPlayers()[0];

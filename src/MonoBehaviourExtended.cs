@@ -216,9 +216,7 @@ public class MonoBehaviourExtended : MonoBehaviour
 
     public void SetPositionY(float y)
     {
-        Vector3 position = transform.position;
-        position.y = y;
-        transform.position = position;
+        gameObject.SetPositionY(y);
     }
 
     #endregion

@@ -11,9 +11,15 @@ public class TempResolution : MonoBehaviourExtended
     private List<Resolution> resolutions = new List<Resolution>();
     private int index;
 
-    public int Width { get; private set; }
+    public int Width
+    {
+        get { return resolutions[index].width; }
+    }
 
-    public int Height { get; private set; }
+    public int Height
+    {
+        get { return resolutions[index].height; }
+    }
 
     /// <summary>
     /// Starts at the stored size, or at the first size when the stored one is not offered.
@@ -56,8 +62,6 @@ public class TempResolution : MonoBehaviourExtended
 
     private void show()
     {
-        Width = resolutions[index].width;
-        Height = resolutions[index].height;
         // The same form as ResolutionDisplay, for example 1920x1080.
         GetComponent<GUIText>().text = Width + "x" + Height;
     }

@@ -93,12 +93,6 @@ public abstract class WordTarget : MonoBehaviourExtended
         OptionsManager.OnColorSchemeChanged += SetColorScheme;
         OptionsManager.OnPlayerColorSchemeChanged += SetPlayerColors;
 
-        // Fresh arrays per object, so a copy made from a prefab never shares them.
-        playerPositions = new int[2];
-        startingTimes = new float[2];
-        perfect = new bool[] { true, true };
-        playerIds = new int[0];
-
         SetColorScheme(OptionsManager.GetActiveColor(), OptionsManager.GetInactiveColor(), OptionsManager.GetShadowColor(), OptionsManager.GetBackgroundColor());
         SetPlayerColors(OptionsManager.GetPlayerColor(0), OptionsManager.GetPlayerColor(1));
     }

@@ -228,7 +228,7 @@ public class WordTargetManager : Singleton<WordTargetManager>
     {
         foreach (WordTarget wordTarget in wordTargets.Values)
         {
-            if (wordTarget == null || wordTarget.GetWord().Length == 0 || char.ToLower(wordTarget.GetWord()[0]) != char.ToLower(c))
+            if (wordTarget == null || wordTarget.GetWord().Length == 0 || !DictionaryManager.DoCharsMatch(wordTarget.GetWord()[0], c, false))
             {
                 continue;
             }
@@ -291,7 +291,6 @@ public class WordTargetManager : Singleton<WordTargetManager>
         GameObject wordObject = Instantiate(WordTargetPrefab.gameObject, position, Quaternion.identity) as GameObject;
         wordObject.name = "Word" + id;
         wordObject.transform.parent = DynamicObjects.Instance.WordTargetContainer;
-        wordObject.transform.position = position;
 
         wordObject.GetComponent<WordTarget>().Init(id, word, targetPlayerIds.ToArray());
     }
