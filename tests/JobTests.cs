@@ -281,7 +281,7 @@ public class JobTests
 		}
 	}
 
-	// A left click on the first cell showing text, as the terminal reports it.
+	// A left click on the second cell of the text (just inside a bracket), as the terminal reports it.
 	static string Click(string screen, string text)
 	{
 		string[] rows = screen.Split('\n');

@@ -209,9 +209,12 @@ public static class Play
 		return words;
 	}
 
+	// A word of the round is up for the local player.
+	public static bool AnyWord { get { return WordTargetManager.GetWordTargetsForPlayer(0).Any(); } }
+
 	public static string WaitWord(float seconds = 10f)
 	{
-		Assert.True(Until(() => WordTargetManager.GetWordTargetsForPlayer(0).Any(), seconds), "no word:\n" + Screen);
+		Assert.True(Until(() => AnyWord, seconds), "no word:\n" + Screen);
 		return Words()[0];
 	}
 
