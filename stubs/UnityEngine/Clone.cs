@@ -13,18 +13,18 @@ namespace UnityEngine
 {
     internal static class Cloner
     {
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+        // Every caller clones a GameObject.
+        internal static Object Clone(Object original, Vector3 position, Quaternion rotation)
         {
-            GameObject source = original as GameObject;
-            if ((object)source == null) source = ((Component)original).gameObject;
+            GameObject source = (GameObject)original;
             source.CheckAlive();
 
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
             GameObject root = CopyTree(source, null, map, pairs);
             root.objectName = source.objectName + "(Clone)";
-            if (position.HasValue) root.tr.localPosition = position.Value;
-            if (rotation.HasValue) root.tr.localRotation = rotation.Value;
+            root.tr.localPosition = position;
+            root.tr.localRotation = rotation;
 
             foreach (KeyValuePair<Component, Component> pair in pairs)
             {
@@ -33,7 +33,7 @@ namespace UnityEngine
             }
 
             Engine.AddToScene(root);
-            return (Object)map[original];
+            return root;
         }
 
         // Objects and components first (not yet in the scene, so no lifecycle while fields are copied).
@@ -85,7 +85,7 @@ namespace UnityEngine
 
         static bool IsSerializable(Type t)
         {
-            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType) return true;
+            if (t == typeof(string) || t.IsValueType) return true;
             if (typeof(Object).IsAssignableFrom(t)) return true;
             if (t.IsArray) return IsSerializable(t.GetElementType());
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);

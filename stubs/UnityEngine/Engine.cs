@@ -17,20 +17,17 @@ namespace UnityEngine
         static readonly Dictionary<int, KeyValuePair<string, Action>> levels = new Dictionary<int, KeyValuePair<string, Action>>();
         static readonly List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
         static readonly List<GameObject> pending = new List<GameObject>();
-        static int buildDepth;
+        static bool building;
         internal static int pendingLevel = -1;
         static double fixedAccumulator;
         internal static bool quitRequested;
-
-        // Where Application.OpenURL prints.
-        public static System.Action<string> Output = s => Console.WriteLine(s);
 
         // Invoked at the start of each Step, before input and Updates (the network handles its messages here).
         internal static System.Action BeforeFrame;
 
         public static bool QuitRequested { get { return quitRequested; } }
 
-        // Application.persistentDataPath and dataPath: PlayerPrefs and the log live here.
+        // Application.persistentDataPath: PlayerPrefs and the log live here.
         public static string DataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "data");
 
         #region Levels and building
@@ -50,13 +47,12 @@ namespace UnityEngine
         internal static bool HasLevel(int index) { return levels.ContainsKey(index); }
 
         // Objects made inside build get Awake/OnEnable once it returns, in creation order.
-        public static void Build(System.Action build)
+        static void Build(System.Action build)
         {
-            buildDepth++;
+            building = true;
             try { build(); }
             catch (Exception e) { Debug.LogException(e); }
-            finally { buildDepth--; }
-            if (buildDepth > 0) return;
+            finally { building = false; }
             GameObject[] made = pending.ToArray();
             pending.Clear();
             foreach (GameObject go in made) RefreshComponents(go);
@@ -145,7 +141,6 @@ namespace UnityEngine
         // Sends a message by name to every active scene MonoBehaviour (private methods too; no receiver is fine).
         public static void SendToAll(string message, params object[] args)
         {
-            if (args == null) args = new object[] { null };
             foreach (MonoBehaviour b in behaviours.ToArray())
                 if (!b.destroyed && b.go.activeInHierarchy) Messages.Invoke(b, message, args);
         }
@@ -157,7 +152,7 @@ namespace UnityEngine
         internal static void Register(GameObject go)
         {
             objects.Add(go);
-            if (buildDepth > 0) pending.Add(go);
+            if (building) pending.Add(go);
         }
 
         internal static void ComponentAdded(Component c)
@@ -166,21 +161,20 @@ namespace UnityEngine
             MonoBehaviour b = c as MonoBehaviour;
             if (b == null) return;
             behaviours.Add(b);
-            if (buildDepth > 0) pending.Add(c.go);
-            else Refresh(b);
+            BehaviourChanged(b);
         }
 
         internal static void ActiveChanged(GameObject go)
         {
             if (go.isAsset) return;
-            if (buildDepth > 0) PendTree(go);
+            if (building) PendTree(go);
             else RefreshTree(go);
         }
 
         internal static void BehaviourChanged(MonoBehaviour b)
         {
             if (b.go.isAsset) return;
-            if (buildDepth > 0) pending.Add(b.go);
+            if (building) pending.Add(b.go);
             else Refresh(b);
         }
 
@@ -200,8 +194,7 @@ namespace UnityEngine
         internal static void AddToScene(GameObject root)
         {
             Enlist(root);
-            if (buildDepth > 0) PendTree(root);
-            else RefreshTree(root);
+            ActiveChanged(root);
         }
 
         static void Enlist(GameObject go)
@@ -437,18 +430,17 @@ namespace UnityEngine
     // declaration wins and is called once.
     internal static class Messages
     {
-        static readonly Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> cache = new Dictionary<(Type, string, int), MethodInfo>();
 
         internal static MethodInfo Find(Type type, string name, int argCount)
         {
-            string key = type.AssemblyQualifiedName + "|" + name + "|" + argCount;
+            (Type, string, int) key = (type, name, argCount);
             MethodInfo found;
             lock (cache)
             {
                 if (cache.TryGetValue(key, out found)) return found;
             }
-            for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour)
-                 && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            for (Type t = type; found == null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -463,9 +455,9 @@ namespace UnityEngine
             return found;
         }
 
-        // Invokes the message on one behaviour; false when it has no such method. A one-argument message
-        // also reaches a method without parameters, as in Unity.
-        internal static bool Invoke(MonoBehaviour target, string name, object[] args)
+        // Invokes the message on one behaviour, if it has such a method. A one-argument message also
+        // reaches a method without parameters, as in Unity.
+        internal static void Invoke(MonoBehaviour target, string name, object[] args)
         {
             MethodInfo m = Find(target.GetType(), name, args.Length);
             object[] callArgs = args;
@@ -474,11 +466,10 @@ namespace UnityEngine
                 m = Find(target.GetType(), name, 0);
                 callArgs = null;
             }
-            if (m == null) return false;
+            if (m == null) return;
             try { m.Invoke(target, callArgs); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             catch (ArgumentException e) { Debug.LogException(e); }
-            return true;
         }
     }
 }

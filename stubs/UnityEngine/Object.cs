@@ -34,14 +34,10 @@ namespace UnityEngine
 
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Cloner.Clone(original, position, rotation);
         }
-
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
 
         // Removed at the end of the frame (after the delay, if one is given).
         public static void Destroy(Object obj) { Engine.QueueDestroy(obj, 0f); }
@@ -53,9 +49,7 @@ namespace UnityEngine
         // Unity keeps the whole root GameObject of the object across level loads.
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject;
-            if ((object)go == null && target is Component) go = ((Component)target).go;
-            if ((object)go != null) go.tr.root.go.keep = true;
+            ((Component)target).go.tr.root.go.keep = true;
         }
 
         public static Object FindObjectOfType(Type type)
@@ -68,7 +62,7 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type)
         {
             List<Object> found = new List<Object>();
-            foreach (GameObject go in Engine.objects.ToArray())
+            foreach (GameObject go in Engine.objects)
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) found.Add(go);
@@ -77,8 +71,6 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
@@ -92,7 +84,7 @@ namespace UnityEngine
         }
     }
 
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+    public enum SendMessageOptions { DontRequireReceiver = 1 }
 
     public sealed class GameObject : Object
     {
@@ -102,14 +94,7 @@ namespace UnityEngine
         internal bool isAsset;   // a prefab: not in the scene, no lifecycle
         internal bool keep;      // DontDestroyOnLoad (meaningful on roots)
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false) { }
-
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         internal GameObject(string name, bool asset)
         {
@@ -122,8 +107,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { CheckAlive(); return tr; } }
-
-        public GameObject gameObject { get { return this; } }
 
         public bool activeSelf { get { return activeSelfField; } }
 
@@ -172,14 +155,6 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
 
-        public Component GetComponentInChildren(Type type)
-        {
-            Component[] all = GetComponentsInChildren(type, false);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public T GetComponentInChildren<T>() { object c = GetComponentInChildren(typeof(T)); return c == null ? default(T) : (T)c; }
-
         // This object and its descendants, depth first; inactive objects only with includeInactive.
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
@@ -193,8 +168,6 @@ namespace UnityEngine
         {
             return Array.ConvertAll(GetComponentsInChildren(typeof(T), includeInactive), c => (T)(object)c);
         }
-
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
         static void Collect(GameObject go, Type type, bool includeInactive, List<Component> found)
         {
@@ -218,42 +191,31 @@ namespace UnityEngine
             return null;
         }
 
-        public void SendMessage(string methodName) { Send(methodName, new object[0], SendMessageOptions.RequireReceiver, false); }
+        // Every caller passes DontRequireReceiver: a message without a receiver is no error.
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, new[] { value }, false); }
 
-        public void SendMessage(string methodName, object value) { Send(methodName, new[] { value }, SendMessageOptions.RequireReceiver, false); }
+        public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, new object[0], false); }
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { Send(methodName, new[] { value }, options, false); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Send(methodName, new[] { parameter }, true); }
 
-        public void SendMessage(string methodName, SendMessageOptions options) { Send(methodName, new object[0], options, false); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { Send(methodName, new object[0], true); }
 
-        public void BroadcastMessage(string methodName) { Send(methodName, new object[0], SendMessageOptions.RequireReceiver, true); }
-
-        public void BroadcastMessage(string methodName, object parameter) { Send(methodName, new[] { parameter }, SendMessageOptions.RequireReceiver, true); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Send(methodName, new[] { parameter }, options, true); }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Send(methodName, new object[0], options, true); }
-
-        void Send(string methodName, object[] args, SendMessageOptions options, bool toChildren)
+        void Send(string methodName, object[] args, bool toChildren)
         {
             CheckAlive();
-            bool received = Deliver(this, methodName, args, toChildren);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            Deliver(this, methodName, args, toChildren);
         }
 
         // Messages reach the scripts of active objects, enabled or not, private methods too.
-        static bool Deliver(GameObject go, string methodName, object[] args, bool toChildren)
+        static void Deliver(GameObject go, string methodName, object[] args, bool toChildren)
         {
-            if (go.destroyed || !go.activeInHierarchy) return false;
-            bool received = false;
+            if (go.destroyed || !go.activeInHierarchy) return;
             foreach (Component c in go.components.ToArray())
                 if (c is MonoBehaviour && !c.destroyed)
-                    received |= Messages.Invoke((MonoBehaviour)c, methodName, args);
+                    Messages.Invoke((MonoBehaviour)c, methodName, args);
             if (toChildren)
                 foreach (Transform child in go.tr.children.ToArray())
-                    received |= Deliver(child.go, methodName, args, true);
-            return received;
+                    Deliver(child.go, methodName, args, true);
         }
     }
 
@@ -265,39 +227,7 @@ namespace UnityEngine
 
         public Transform transform { get { CheckAlive(); return go.tr; } }
 
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-
-        public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
-
-        public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-
-        public Component GetComponentInChildren(Type type) { return gameObject.GetComponentInChildren(type); }
-
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return gameObject.GetComponentsInChildren(type, includeInactive); }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-
-        public T[] GetComponentsInChildren<T>() { return gameObject.GetComponentsInChildren<T>(false); }
-
-        public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-
-        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-
-        public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
-
-        public void BroadcastMessage(string methodName) { gameObject.BroadcastMessage(methodName); }
-
-        public void BroadcastMessage(string methodName, object parameter) { gameObject.BroadcastMessage(methodName, parameter); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, parameter, options); }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { gameObject.BroadcastMessage(methodName, options); }
     }
 
     public class Behaviour : Component
@@ -355,12 +285,10 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Quaternion localRotation = Quaternion.identity;
 
-        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
+        public Quaternion rotation { get { return localRotation; } }
 
         // Setting the parent keeps the world position, as in Unity.
         public Transform parent { get { return parentTr; } set { SetParent(value, true); } }
-
-        public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
@@ -373,18 +301,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { Transform t = this; while (t.parentTr != null) t = t.parentTr; return t; } }
-
-        // A direct child by name, or a path of names "A/B".
-        public Transform Find(string name)
-        {
-            Transform t = this;
-            foreach (string part in name.Split('/'))
-            {
-                t = t.children.Find(c => c.go.objectName == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
 
         public void Translate(Vector3 translation) { position += translation; }
 
@@ -401,8 +317,6 @@ namespace UnityEngine
 
     public class MissingReferenceException : Exception
     {
-        public MissingReferenceException() { }
-
         public MissingReferenceException(string message) : base(message) { }
     }
 
@@ -436,7 +350,6 @@ namespace UnityEngine
         {
             this.owner = owner;
             stack.Push(routine);
-            lastFrame = Time.frameCount;
         }
     }
 }

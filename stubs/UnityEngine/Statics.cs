@@ -28,7 +28,7 @@ namespace UnityEngine
         // Inside FixedUpdate this is fixedDeltaTime, as in Unity.
         public static float deltaTime { get { return inFixedUpdate ? fixedDeltaTime : delta; } }
 
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
 
         public static float realtimeSinceStartup { get { return (float)timeValue; } }
 
@@ -43,7 +43,7 @@ namespace UnityEngine
             R(1366, 768), R(1440, 900), R(1600, 900), R(1680, 1050), R(1920, 1080), R(2560, 1080)
         };
 
-        static Resolution R(int w, int h) { return new Resolution { width = w, height = h, refreshRate = 60 }; }
+        static Resolution R(int w, int h) { return new Resolution { width = w, height = h }; }
 
         public static int width { get; private set; } = 1024;
 
@@ -104,13 +104,12 @@ namespace UnityEngine
 
         public static string persistentDataPath { get { return Engine.DataPath; } }
 
-        public static string dataPath { get { return Engine.DataPath; } }
-
         public static bool isEditor { get { return false; } }
 
         public static bool isWebPlayer { get { return false; } }
 
-        public static void OpenURL(string url) { Engine.Output(url); }
+        // Printed, as there is no browser.
+        public static void OpenURL(string url) { Console.WriteLine(url); }
 
         public static void Quit() { Engine.quitRequested = true; }
 
@@ -131,7 +130,6 @@ namespace UnityEngine
     {
         static readonly object gate = new object();
         static Dictionary<string, string> values;
-        static string loadedFrom;
 
         static string FilePath { get { return Path.Combine(Engine.DataPath, "PlayerPrefs.txt"); } }
 
@@ -139,12 +137,11 @@ namespace UnityEngine
         {
             get
             {
-                if (values == null || loadedFrom != FilePath)
+                if (values == null)
                 {
                     values = new Dictionary<string, string>();
-                    loadedFrom = FilePath;
-                    if (File.Exists(loadedFrom))
-                        foreach (string line in File.ReadAllLines(loadedFrom))
+                    if (File.Exists(FilePath))
+                        foreach (string line in File.ReadAllLines(FilePath))
                         {
                             int tab = line.IndexOf('\t');
                             if (tab > 0) values[Unescape(line.Substring(0, tab))] = Unescape(line.Substring(tab + 1));
@@ -168,7 +165,7 @@ namespace UnityEngine
             return b.ToString();
         }
 
-        // Values are stored with a type letter: i (int), f (float), s (string).
+        // Values are stored with a type letter: i (int), s (string).
         static string Get(string key, char type)
         {
             lock (gate)
@@ -199,7 +196,6 @@ namespace UnityEngine
         {
             lock (gate)
             {
-                Directory.CreateDirectory(Engine.DataPath);
                 List<string> lines = new List<string>();
                 foreach (KeyValuePair<string, string> kv in Values) lines.Add(Escape(kv.Key) + "\t" + Escape(kv.Value));
                 File.WriteAllLines(FilePath, lines);
@@ -225,7 +221,6 @@ namespace UnityEngine
             string line = "[" + Time.frameCount + "] " + kind + ": " + message;
             lock (gate)
             {
-                Directory.CreateDirectory(Engine.DataPath);
                 File.AppendAllText(Path.Combine(Engine.DataPath, "log.txt"), line + Environment.NewLine);
                 if (toStderr) Console.Error.WriteLine(line);
             }
@@ -256,8 +251,6 @@ namespace UnityEngine
             Chunk(png, "IHDR", header);
             Chunk(png, "IDAT", raw.ToArray());
             Chunk(png, "IEND", new byte[0]);
-            string folder = Path.GetDirectoryName(Path.GetFullPath(path));
-            Directory.CreateDirectory(folder);
             File.WriteAllBytes(path, png.ToArray());
         }
 
