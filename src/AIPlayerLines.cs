@@ -35,8 +35,8 @@ public class AIPlayerLines : AIPlayer
             if (linesMode.BetweenGames)
                 return null;
 
-            // Line 0 also counts as unset here, so it is picked again at random on every search.
-            if (currentLine <= 0)
+            // A line is picked at random once and kept until the next board.
+            if (currentLine < 0)
                 currentLine = UnityEngine.Random.Range(0, linesMode.AI_LineRelations.Count);
 
             // Blocking the opponent comes before extending the AI's own line.
@@ -66,6 +66,8 @@ public class AIPlayerLines : AIPlayer
         for (int i = 0; i < linesMode.AI_LineRelations.Count; ++i)
         {
             var line = linesMode.AI_LineRelations[i];
+            opponentHold = 0;
+            defensiveTargetWord = null;
 
             for (int j = 0; j < line.Length; j++)
             {
@@ -77,17 +79,16 @@ public class AIPlayerLines : AIPlayer
                 }
 
 
-                // The count is not reset per line, so holdings on earlier lines add up with later
-                // ones.
+                // Holdings are counted per line.
                 if (linesMode.AI_GetOwner(line[j]) == InvertPlayerId(playerId))
                     opponentHold += 1;
-
-                // Once the opponent holds all but two fields, the latest word this player can
-                // target is returned at once, and that may be null.
-                if (opponentHold >= (line.Length - 2))
-                    return defensiveTargetWord;
             }
+
+            // Once the opponent holds all but two fields of a line, the last word on it that this
+            // player can target is returned.
+            if (opponentHold >= (line.Length - 2) && defensiveTargetWord != null)
+                return defensiveTargetWord;
         }
-        return defensiveTargetWord;
+        return null;
     }
 }

@@ -510,10 +510,11 @@ public class DictionaryManager : Singleton<DictionaryManager>, ILoadingInBackgro
 
         Processing = false;
 
-        // Rebuilds the per-letter lists if a length change came in while parsing.
+        // Rebuilds the per-letter lists with the new range if a length change came in while
+        // parsing.
         if (TempListUpdateRequired)
         {
-            UpdateTempList(currentMinSize, currentMaxSize);
+            UpdateTempList(Singleton<OptionsManager>.Instance.WordLenghtMinReal, Singleton<OptionsManager>.Instance.WordLenghtMaxReal);
         }
     }
     #endregion

@@ -112,9 +112,9 @@ public class GUIManager : Singleton<GUIManager>
 					RisingText rising = (Extensions.InstantiateObjectLocal(ComboPrefab, Camera.main.ScreenToViewportPoint(position)) as GameObject).GetComponent<RisingText>();
 					rising.GetComponent<GUIText>().alignment = align;
 					rising.Init((dif >= 0 ? "+" : string.Empty) + dif.ToString("F1"), i);
-
-					lastCombo[i] = currentCombo;
 				}
+				// Kept after a drop too, so the next rise shows its popup.
+				lastCombo[i] = currentCombo;
 
 				guiContainer.PlayerLabels[MonoBehaviourExtended.LocalizePlayerId(i)].SetScore(currentScore);
 				guiContainer.PlayerLabels[MonoBehaviourExtended.LocalizePlayerId(i)].SetCombo(FormatCombo(currentCombo));

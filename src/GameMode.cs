@@ -130,7 +130,7 @@ public abstract class GameMode : MonoBehaviourExtended, TextInputTarget
         public float IncCharCombo(int value)
         {
             SetCharCombo(CharCombo + value);
-            return Score;
+            return CharCombo;
         }
 
         /// <summary>

@@ -40,17 +40,25 @@ public class GameModeAttention : GameMode
     }
 
     /// <summary>
-    /// The id is reserved at once, while the word appears 1 to 5 s later. spawnTime marks the
-    /// moment it appears, for the reaction-time statistic.
+    /// The id is reserved at once, while the word appears 1 to 5 s later.
     /// </summary>
     private void SpawnNextWord()
     {
+        int id = lastId;
         ExecuteWithScheduler(CategoryType.Gameplay, UnityEngine.Random.Range(1.0f, 5.0f), () =>
         {
-            spawnTime = Time.time;
-            GenerateWord(lastId, GetRandomPosition(), -1, new int[] { 0, 1 }, false);
+            GenerateWord(id, GetRandomPosition(), -1, new int[] { 0, 1 }, false);
         });
         lastId++;
+    }
+
+    /// <summary>
+    /// spawnTime marks the moment the word appears on this peer, for the reaction-time statistic.
+    /// </summary>
+    public override void OnWordGenerated(WordTarget wordTarget)
+    {
+        base.OnWordGenerated(wordTarget);
+        spawnTime = Time.time;
     }
 
     protected override string[] GetAdditionalValues()

@@ -258,9 +258,11 @@ public class MenuEntry : MonoBehaviourExtended {
 				float extensionWidth = ExtensionText.GetWidth();
 				float totalWidth = targetWidth + extensionWidth;
 				
-				float center = (ExtensionText.transform.localPosition.x + TargetText.transform.localPosition.x) / 2;
+				// Positions are screen fractions and widths pixels, so the centre is worked out in pixels.
+				float center = (ExtensionText.transform.localPosition.x + TargetText.transform.localPosition.x) / 2 * Screen.width;
 				// Enhance center position to accommodate for the difference in width (if any) between target and extension
-				center = center + (targetWidth - extensionWidth) / 2;
+				// (a quarter of it keeps the mean of both positions, so the layout stays put from frame to frame)
+				center = center + (targetWidth - extensionWidth) / 4;
 				
 				TargetText.transform.localPosition = new Vector3((center - targetWidth / 2) / Screen.width, TargetText.transform.localPosition.y, TargetText.transform.localPosition.z);
 				PlayerText.transform.localPosition = new Vector3((center - targetWidth / 2) / Screen.width, PlayerText.transform.localPosition.y, PlayerText.transform.localPosition.z);

@@ -846,7 +846,7 @@ public class OptionsManager : Singleton<OptionsManager>, IOptionsManager
 					bool dictionaryIsLocal = DictionaryManager.ReceiveDatabase(dictionaryId, null, true, false);
 					if (dictionaryIsLocal)
 					{
-						lock (tempDictionary)
+						lock (clientMutex)
 						{
 							tempDictionary = new byte[0];
 							dictLastTransmissionPart = 0;

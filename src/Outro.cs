@@ -18,11 +18,11 @@ public class Outro : WordAnimation
   private void StartAnimation()
   {
     ExecuteWithScheduler(CategoryType.Effects, 2.5F, delegate {
-      WordTargetURL.Init(GetNextId(), "Get it now on Steam!", new int[] { 1 });
+      WordTargetURL.Init(GetNextId(), "www.game.example", new int[] { 1 });
     });
 
     ExecuteWithScheduler(CategoryType.Effects, 2.5F, delegate {
-      WordTargetRelease.Init(GetNextId(), "www.game.example", new int[] { 1 });
+      WordTargetRelease.Init(GetNextId(), "Get it now on Steam!", new int[] { 1 });
     });
 
     ExecuteWithScheduler(CategoryType.Effects, 2.5F, delegate {

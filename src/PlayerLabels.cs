@@ -41,13 +41,14 @@ public class PlayerLabels : MonoBehaviourExtended
         Misses.color = color.WithAlpha(Misses.color.a);
         GWPM.color = color.WithAlpha(GWPM.color.a);
         NWPM.color = color.WithAlpha(NWPM.color.a);
-        ScoreLimit.color = color.WithAlpha(NWPM.color.a);
+        ScoreLimit.color = color.WithAlpha(ScoreLimit.color.a);
     }
 
     public void Reset()
     {
         Score.text = string.Empty;
         Hits.text = string.Empty;
+        Combo.text = string.Empty;
         Misses.text = string.Empty;
         GWPM.text = string.Empty;
         NWPM.text = string.Empty;

@@ -44,8 +44,8 @@ public class WordTargetShadow : MonoBehaviourExtended
             iAbsX = Mathf.Abs(iX);
             iSignX = (iAbsX == 0) ? 0 : iX / iAbsX;
             // With no movement the trail shrinks by one unit per frame toward zero, e.g. 3 gives
-            // 2, then 1, then 0.
-            iX -= iSignX;
+            // 2, then 1, then 0, and 0.5 gives 0.
+            iX -= iSignX * Mathf.Min(iAbsX, 1);
         }
 
         if (diffPos.y > epsilon && !WordTarget.Shaking && !EffectsManager.IsScreenShaking && !shaking)
@@ -56,7 +56,7 @@ public class WordTargetShadow : MonoBehaviourExtended
         {
             iAbsY = Mathf.Abs(iY);
             iSignY = (iAbsY == 0) ? 0 : iY / iAbsY;
-            iY -= iSignY;
+            iY -= iSignY * Mathf.Min(iAbsY, 1);
         }
 
         iAbsX = Mathf.Abs(iX);

@@ -40,6 +40,21 @@ public class DictionaryTests
 		Assert.Equal(30, OptionsManager.Instance.WordLenghtMaxReal);
 	}
 
+	// A length change while a list is still being read applies to it once read: only "banana" has
+	// 6 letters, so 7 to 8 leaves no word.
+	[Fact]
+	public void ALengthChangeWhileAListIsReadAppliesToIt()
+	{
+		File.WriteAllText(Play.Data("Dictionaries/kiwis.txt"), string.Concat(Enumerable.Repeat("kiwi\n", 300000)) + "banana\n");
+		Play.Menu();
+		Play.Lobby();
+		Play.Say("dictionary", "custom");
+		Play.Use("kiwis");
+		Assert.True(DictionaryManager.Instance.Processing);
+		Play.Lengths(7, 8);
+		Play.Sees("Does not contain enough words of this length!");
+	}
+
 	// No word of the letter: the same length from the least used other letter; no word of the
 	// length either: any word in range; nothing in range: "No word found". A built-in list, whose
 	// cells are never empty in range, accepts the repeated letter for an empty cell.

@@ -221,6 +221,9 @@ public class JobTests
 			Thread.Sleep(500);
 			host.Keys("hello there\n");
 			client.Sees("hello there");
+			host.Say("mode", "Projectiles");
+			host.Keys("projectiles");
+			client.Sees("Projectiles");
 			client.Say("ready", "yes");
 			client.Keys("yes");
 			host.Sees("Ready up to start the game!");
@@ -228,7 +231,19 @@ public class JobTests
 			host.Keys("yes");
 			host.Sees("score:");
 			client.Sees("score:");
+			// A word the host launches counts for the host alone: its 8 letters are 8 hits.
+			host.Keys("\nabsolute\n");
+			client.Sees("absolute");
+			Thread.Sleep(1000);
+			Assert.Equal("8", OwnHits(host));
+			Assert.Equal("0", OwnHits(client));
 		}
+	}
+
+	// The value beside "hits:" on the bottom row, the local player's.
+	static string OwnHits(Peer peer)
+	{
+		return Regex.Match(peer.Screen.Split('\n').Last(l => l.Contains("hits:")), @"hits:\s*(\S+)").Groups[1].Value;
 	}
 
 	[Fact]
@@ -315,6 +330,9 @@ public class JobTests
 			peer.Sees("Main menu");
 			peer.Say("credits", "playing");
 			peer.Sees("www.game.example");
+			// The address stands on the address line, above the release line.
+			Assert.True(SpinWait.SpinUntil(() => peer.Screen.Contains("Get it now"), 5000));
+			Assert.True(peer.Screen.IndexOf("www.game.example") < peer.Screen.IndexOf("Get it now"));
 			peer.Say("open", "http://www.game.example/");
 			peer.Keys("quit");
 			Assert.True(peer.Exited(10));

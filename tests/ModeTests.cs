@@ -2,6 +2,7 @@
 // diagonal one point more per field of it; a field that completes two lines at once scores both
 // and earns Overkill, and the next board follows after 3 s. Projectiles: a valid word typed into the field flies at the opponent and scores 1 when it
 // arrives; an invalid one is not sent; typing an incoming word removes it and scores.
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -33,6 +34,24 @@ public class ModeTests
 		Assert.True(Play.Until(() => Play.Words().Count == 9, 1));
 		Take(2, 4, 6);
 		Assert.Equal(11f + 3 + 3, Play.Me.Score);
+	}
+
+	// The AI blocks a row the player holds fields of before it goes for a line of its own: with 0 and
+	// 2 the player's, it types field 1. No word starts with t or f, the letters the AI types for a
+	// miss, so a miss takes it to no other field.
+	[Fact]
+	public void TheAIBlocksARowThePlayerHolds()
+	{
+		File.WriteAllText(Play.Data("Dictionaries/blocks.txt"), "acre\nbark\ncalm\ndusk\nedge\ngulp\nhymn\nicon\njolt\nkelp\nlamp\nmost\nnest\nopal\npork\nrust\nsalt\nvast\nwasp\nyarn\nzinc\n");
+		Play.Menu();
+		Play.Lobby();
+		Play.Say("dictionary", "custom");
+		Play.Use("blocks");
+		Play.Loaded();
+		Play.Start("lines");
+		Take(0, 2);
+		Assert.True(Play.Until(() => WordTargetManager.GetTarget(1) != null, 10));
+		Assert.Equal(1, WordTargetManager.GetTarget(1).GetId());
 	}
 
 	[Fact]
