@@ -60,14 +60,11 @@ public class AIPlayerLines : AIPlayer
 
     private WordTarget LinesModeGetDefensiveTarget(GameModeLines linesMode)
     {
-        int opponentHold = 0;
-        WordTarget defensiveTargetWord = null;
-
         for (int i = 0; i < linesMode.AI_LineRelations.Count; ++i)
         {
             var line = linesMode.AI_LineRelations[i];
-            opponentHold = 0;
-            defensiveTargetWord = null;
+            int opponentHold = 0;
+            WordTarget defensiveTargetWord = null;
 
             for (int j = 0; j < line.Length; j++)
             {
@@ -79,7 +76,6 @@ public class AIPlayerLines : AIPlayer
                 }
 
 
-                // Holdings are counted per line.
                 if (linesMode.AI_GetOwner(line[j]) == InvertPlayerId(playerId))
                     opponentHold += 1;
             }

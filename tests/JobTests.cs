@@ -235,15 +235,9 @@ public class JobTests
 			host.Keys("\nabsolute\n");
 			client.Sees("absolute");
 			Thread.Sleep(1000);
-			Assert.Equal("8", OwnHits(host));
-			Assert.Equal("0", OwnHits(client));
+			Assert.Equal("8", Play.Mine("hits:", host.Screen));
+			Assert.Equal("0", Play.Mine("hits:", client.Screen));
 		}
-	}
-
-	// The value beside "hits:" on the bottom row, the local player's.
-	static string OwnHits(Peer peer)
-	{
-		return Regex.Match(peer.Screen.Split('\n').Last(l => l.Contains("hits:")), @"hits:\s*(\S+)").Groups[1].Value;
 	}
 
 	[Fact]

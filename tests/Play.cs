@@ -99,11 +99,13 @@ public static class Play
 		return found.Value.Substring(label.Length);
 	}
 
-	// The local player's value of a game label: its row at the bottom of the screen.
-	public static string Mine(string label)
+	// The local player's value of a game label: its row at the bottom of the screen (this game's, or
+	// a screen a peer printed).
+	public static string Mine(string label, string screen = null)
 	{
-		string line = Screen.Split('\n').LastOrDefault(l => l.Contains(label));
-		Assert.True(line != null, "no row '" + label + "':\n" + Screen);
+		screen = screen ?? Screen;
+		string line = screen.Split('\n').LastOrDefault(l => l.Contains(label));
+		Assert.True(line != null, "no row '" + label + "':\n" + screen);
 		return Regex.Match(line.Substring(line.IndexOf(label) + label.Length), @"[^\s+]+").Value;
 	}
 
