@@ -1,4 +1,4 @@
-// One short test for each job of the start (issue #9), played as a player would: typed words,
+// One short test for each job of the start, played as a player would: typed words,
 // Return, Tab, Escape, Pause, F12, clicks; read back from the screen, the data folder or the other
 // peer. What needs a process of its own (a fresh start, a restart, a platform, two peers, quitting)
 // runs the start as a child process.
@@ -13,7 +13,7 @@ using Xunit;
 public class JobTests
 {
 	[Fact]
-	public void Job01_StartShowsTheIntroThenTheMainMenu()
+	public void StartShowsTheIntroThenTheMainMenu()
 	{
 		using (Peer peer = new Peer())
 		{
@@ -26,7 +26,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job02_MenuWordsRunTypedOrClickedAndAbortGoesBack()
+	public void MenuWordsRunTypedOrClickedAndAbortGoesBack()
 	{
 		Play.Menu();
 		Play.Say("options");
@@ -39,7 +39,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job03_DisplayAndSoundOptionsShowAndSurviveARestart()
+	public void DisplayAndSoundOptionsShowAndSurviveARestart()
 	{
 		Play.Menu();
 		File.WriteAllText(Play.Data("ColorSchemes/night.txt"), "RGBA(0.9, 0.9, 0.9, 1)\nRGBA(0.5, 0.5, 0.5, 1)\nRGBA(0.2, 0.2, 0.2, 1)\nRGBA(0, 0, 0.2, 1)\n");
@@ -94,7 +94,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job04_LobbyRulesAreSetByTheLobbyPages()
+	public void LobbyRulesAreSetByTheLobbyPages()
 	{
 		Play.Menu();
 		Play.Lobby();
@@ -125,7 +125,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job05_DictionariesDecideWhichWordsCount()
+	public void DictionariesDecideWhichWordsCount()
 	{
 		Play.Menu();
 		File.WriteAllText(Play.Data("Dictionaries/tiny.txt"), "cat\ndog\nowl\n");
@@ -148,7 +148,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job06_ARoundAgainstTheAIInEachModeRunsToItsLimit()
+	public void ARoundAgainstTheAIInEachModeRunsToItsLimit()
 	{
 		Play.Menu();
 		OptionsManager.Instance.AISpeed = 1f;
@@ -166,7 +166,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job07_TheInGameMenuContinuesRestartsAndExits()
+	public void TheInGameMenuContinuesRestartsAndExits()
 	{
 		Play.Menu();
 		Play.Lobby();
@@ -188,7 +188,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job08_GameOverShowsItsRowsAndAchievementsAreSaved()
+	public void GameOverShowsItsRowsAndAchievementsAreSaved()
 	{
 		Play.Menu();
 		OptionsManager.Instance.AISpeed = 1f;
@@ -203,7 +203,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job09_TwoInstancesPlayEachOtherOverTheLoopback()
+	public void TwoInstancesPlayEachOtherOverTheLoopback()
 	{
 		using (Peer host = new Peer())
 		using (Peer client = new Peer())
@@ -241,7 +241,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job10_TheServerListSaysThereIsNoMatchmaking()
+	public void TheServerListSaysThereIsNoMatchmaking()
 	{
 		Play.Menu();
 		Play.Say("multi", "servers");
@@ -253,7 +253,7 @@ public class JobTests
 	// processes. The Game Jolt login panel is used by clicks (the terminal's mouse reports): a
 	// refused login leaves it up, Close takes it away and brings back the menu, untouched by the typing.
 	[Fact]
-	public void Job11_PlatformsRunToTheirRefusalAndTheFreeBuildShowsItsEntries()
+	public void PlatformsRunToTheirRefusalAndTheFreeBuildShowsItsEntries()
 	{
 		Play.Menu();
 		Assert.Contains("Free version", Play.Screen);
@@ -299,7 +299,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job12_F12WritesAPngIntoTheScreenshotsFolder()
+	public void F12WritesAPngIntoTheScreenshotsFolder()
 	{
 		Play.Menu();
 		Play.Key(KeyCode.F12);
@@ -310,14 +310,14 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job13_TheVersionLabelShowsTheUpdateCheckResult()
+	public void TheVersionLabelShowsTheUpdateCheckResult()
 	{
 		Play.Menu();
 		Assert.True(Play.Wait(() => Regex.IsMatch(Play.Screen, @"v0\.20140603 \((update check failed|up to date|update available: game-updates\.example)\)"), 60));
 	}
 
 	[Fact]
-	public void Job14_CreditsOpenAnAddressAndQuit()
+	public void CreditsOpenAnAddressAndQuit()
 	{
 		using (Peer peer = new Peer())
 		{

@@ -1,6 +1,6 @@
 // Scoring: points times the combo value and its cap, hits, misses and perfect words, the score
-// limit (Job06 runs rounds to their time limit), the tie rule, and the speeds and accuracy of the
-// game-over screen.
+// limit (JobTests.ARoundAgainstTheAIInEachModeRunsToItsLimit runs rounds to their time limit),
+// the tie rule, and the speeds and accuracy of the game-over screen.
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
