@@ -445,7 +445,7 @@ public class DictionaryManager : Singleton<DictionaryManager>, ILoadingInBackgro
         TempListUpdateRequired = false;
         TempListProcessing = true;
         // Words are stored at index length minus 1, so lengths 1 to 30 fit.
-        database = new IList<string>[26, 30];
+        database = new IList<string>[26, Globals.MaxWordLength];
         tempDatabaseByChar = new IList<string>[26];
         tempDatabaseCount = new int[26];
         for (int char1 = 0; char1 < database.GetLength(0); ++char1)

@@ -15,8 +15,8 @@ public class GUIManager : Singleton<GUIManager>
 	private float wpmUpdateTimeLeft;
 	public float WPMUpdateInterval = 10f;
 
-	private int[] lastScore = new int[2];
-	private float[] lastCombo = new float[2];
+	private int[] lastScore = new int[Globals.MaxPlayers];
+	private float[] lastCombo = new float[Globals.MaxPlayers];
 
 	/// <summary>
 	/// Null when no container exists, so every HUD update below is skipped rather than throwing.
@@ -37,8 +37,8 @@ public class GUIManager : Singleton<GUIManager>
 	/// </summary>
 	public static void Reset ()
 	{
-		Instance.lastScore = new int[2];
-		Instance.lastCombo = new float[2];
+		Instance.lastScore = new int[Globals.MaxPlayers];
+		Instance.lastCombo = new float[Globals.MaxPlayers];
 
 		if (guiContainer != null)
 		{

@@ -278,11 +278,7 @@ public class GameController : Singleton<GameController>, TextInputTarget, Typing
 
     public void OnTextInput(string commandString, string inputMask)
     {
-        // The local player id is 0 on the authority and 1 otherwise.
-        if (HasAuthority)
-            Instance.ProcessCommand(commandString, 0, inputMask);
-        else
-            Instance.ProcessCommand(commandString, 1, inputMask);
+        Instance.ProcessCommand(commandString, LocalPlayerId, inputMask);
 
         // The command is applied locally first; only a client forwards it, to the server.
         if (!HasAuthority)

@@ -240,8 +240,8 @@ public abstract class GameMode : MonoBehaviourExtended, TextInputTarget
 
     protected virtual void Awake()
     {
-        playerStats = new PlayerStats[2];
-        for (int playerId = 0; playerId < 2; playerId++)
+        playerStats = new PlayerStats[Globals.MaxPlayers];
+        for (int playerId = 0; playerId < Globals.MaxPlayers; playerId++)
         {
             playerStats[playerId] = new PlayerStats(playerId);
         }

@@ -29,16 +29,16 @@ public class MenuHost : MenuEntryCallback {
 	
 	void host(bool facilitatorAvailable) {
 		Network.InitializeSecurity();
-		WaitingText.text = "Starting " + (facilitatorAvailable ? "online" : "offline") + " server at port " + 27403 + "...";
+		WaitingText.text = "Starting " + (facilitatorAvailable ? "online" : "offline") + " server at port " + Globals.Port + "...";
 		Singleton<NetworkManager>.Instance.NextServerPrivate = Private;
 		
 		Debug.Log("facilitatorAvailable: " + facilitatorAvailable);
 		Debug.Log("useNat: " + !Network.HavePublicAddress());
 		// NAT is requested only when the facilitator is reachable and there is no public address.
-		NetworkConnectionError error = Network.InitializeServer(4, 27403, facilitatorAvailable ? !Network.HavePublicAddress() : false);
+		NetworkConnectionError error = Network.InitializeServer(4, Globals.Port, facilitatorAvailable ? !Network.HavePublicAddress() : false);
 		
 		if (error != NetworkConnectionError.NoError) {
-			WaitingText.text = "Could not start server at port " + 27403 + ".";
+			WaitingText.text = "Could not start server at port " + Globals.Port + ".";
 		}
 		Menu.AddMenuGroup(MenuGroup);
 	}

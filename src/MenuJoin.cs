@@ -15,10 +15,10 @@ public class MenuJoin : MenuInputCallback {
 	public override void Callback(string text) {
 		// "l" is a shortcut for the local machine.
 		string ip = text == "l" ? "127.0.0.1" : text;
-		WaitingText.text = "Connecting to '" + ip + ":" + 27403 + "'...";
-		NetworkConnectionError error = Network.Connect(ip, 27403);
+		WaitingText.text = "Connecting to '" + ip + ":" + Globals.Port + "'...";
+		NetworkConnectionError error = Network.Connect(ip, Globals.Port);
 		if (error != NetworkConnectionError.NoError) {
-			WaitingText.text = "Could not connect to '" + ip + ":" + 27403 + "'.";
+			WaitingText.text = "Could not connect to '" + ip + ":" + Globals.Port + "'.";
 			EffectsManager.PlayCommandMissSound(LocalPlayerId);
 		} else {
 			EffectsManager.PlayCommandHitSound(LocalPlayerId);
@@ -30,6 +30,6 @@ public class MenuJoin : MenuInputCallback {
 	}
 	
 	void OnFailedToConnect(NetworkConnectionError error) {
-		WaitingText.text = "Could not connect to '" + Singleton<OptionsManager>.Instance.LastIp + ":" + 27403 + "'.";
+		WaitingText.text = "Could not connect to '" + Singleton<OptionsManager>.Instance.LastIp + ":" + Globals.Port + "'.";
 	}
 }

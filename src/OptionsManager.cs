@@ -929,7 +929,7 @@ public class OptionsManager : Singleton<OptionsManager>, IOptionsManager
 	/// </summary>
 	private static int clampWortLength(int value)
 	{
-		return Mathf.Clamp(value, 1, 30);
+		return Mathf.Clamp(value, 1, Globals.MaxWordLength);
 	}
 
 	public void PropagedWordLengthChange()

@@ -15,15 +15,15 @@ public class StatisticsAPIManager : Singleton<StatisticsAPIManager>, ILoadingInB
     /// <summary>
     /// Per player, one flag per letter a to z marking which first letters were typed this round.
     /// </summary>
-    private bool[,] wordsKnown = new bool[2, 26];
+    private bool[,] wordsKnown = new bool[Globals.MaxPlayers, 26];
     private float tugDistance;
     /// <summary>
     /// Starts at 1024 each round so the first word always lowers it.
     /// </summary>
-    private int[] minWordLength = new int[2];
-    private float[] projectileDistance = new float[2];
-    private int[] guessCount = new int[2];
-    private int[] guessRight = new int[2];
+    private int[] minWordLength = new int[Globals.MaxPlayers];
+    private float[] projectileDistance = new float[Globals.MaxPlayers];
+    private int[] guessCount = new int[Globals.MaxPlayers];
+    private int[] guessRight = new int[Globals.MaxPlayers];
     private bool[] fanboyWords = new bool[3];
     private static int TWITCHSPEED_THRESHOLD = 2;
     private static float TUG_THRESHOLD = 0.15f;
@@ -125,7 +125,7 @@ public class StatisticsAPIManager : Singleton<StatisticsAPIManager>, ILoadingInB
         fanboyWords[0] = false;
         fanboyWords[1] = false;
         fanboyWords[2] = false;
-        for (int j = 0; j < 2; j++)
+        for (int j = 0; j < Globals.MaxPlayers; j++)
         {
             for (int i = 0; i < 26; i++)
             {
@@ -194,7 +194,7 @@ public class StatisticsAPIManager : Singleton<StatisticsAPIManager>, ILoadingInB
         }
 
         // Alphabet
-        wordsKnown[playerId, Char.ToLower(word[0]) - 97] = true;
+        wordsKnown[playerId, Char.ToLower(word[0]) - 'a'] = true;
 
         // Heavy Hitter
         minWordLength[playerId] = Mathf.Min(word.Length, minWordLength[playerId]);
@@ -321,7 +321,7 @@ public class StatisticsAPIManager : Singleton<StatisticsAPIManager>, ILoadingInB
             }
             else if (mode == GameMode.GUESS_ID)
             { // Guess
-                for (int player = 0; player < 2; player++)
+                for (int player = 0; player < Globals.MaxPlayers; player++)
                 {
                     // With no guesses the count is 0 and the float division gives NaN, which fails
                     // the 80% test.
@@ -342,7 +342,7 @@ public class StatisticsAPIManager : Singleton<StatisticsAPIManager>, ILoadingInB
             }
             else if (mode == GameMode.PROJECTILES_ID)
             { // Projectiles
-                for (int player = 0; player < 2; player++)
+                for (int player = 0; player < Globals.MaxPlayers; player++)
                 {
                     // projectileDistance holds the largest distance seen; at most 0.5 qualifies.
                     if (projectileDistance[player] <= 0.5f)
@@ -356,7 +356,7 @@ public class StatisticsAPIManager : Singleton<StatisticsAPIManager>, ILoadingInB
                 // Tug position never passed 15% of the range, so both players receive it.
                 if (tugDistance <= TUG_THRESHOLD)
                 {
-                    for (int player = 0; player < 2; player++)
+                    for (int player = 0; player < Globals.MaxPlayers; player++)
                     {
                         this.ExecuteSynchronzied(sendAchievement, player, (int)Achievement.ElonMusk);
                     }
@@ -373,7 +373,7 @@ public class StatisticsAPIManager : Singleton<StatisticsAPIManager>, ILoadingInB
             }
             else if (mode == GameMode.CREATIVITY_ID)
             { // Creativity
-                for (int player = 0; player < 2; player++)
+                for (int player = 0; player < Globals.MaxPlayers; player++)
                 {
                     bool allCharactersKnown = true;
                     // All 26 first letters must have been used in the round.

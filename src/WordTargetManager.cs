@@ -35,12 +35,12 @@ public class WordTargetManager : Singleton<WordTargetManager>
 
     private List<PendingRemoval> pendingRemovals = new List<PendingRemoval>();
 
-    private WordTarget[] targets = new WordTarget[2];
+    private WordTarget[] targets = new WordTarget[Globals.MaxPlayers];
 
     /// <summary>
     /// Per player: when the player last had no target, for the reacting time.
     /// </summary>
-    private float[] idleSince = new float[2];
+    private float[] idleSince = new float[Globals.MaxPlayers];
 
     /// <summary>
     /// Per player: when the player switched away from a word, -1 if the last change of target was
