@@ -187,7 +187,7 @@ public class EffectsManager : Singleton<EffectsManager> {
 	/// </summary>
 	private static void PlaySound(int player, AudioClip sound, float volume) {
 		if(player == MonoBehaviourExtended.LocalPlayerId) {
-			var dummy = Extensions.InstantiateObjectLocal(Singleton<EffectsManager>.Instance.dummyPrefab, new Vector2(0, 0)) as GameObject;
+			var dummy = Extensions.InstantiateObjectLocal(Singleton<EffectsManager>.Instance.dummyPrefab, Vector3.zero) as GameObject;
 			iTween.Stab(dummy, iTween.Hash(
 				"audioclip", sound,
 				"pitch", UnityEngine.Random.Range(0.9f, 1.0f),

@@ -556,7 +556,7 @@ public abstract class GameMode : MonoBehaviourExtended, TextInputTarget
         }
         if (HasAuthority && DictionaryManager.IsWordValid(command))
         {
-            Boolean perfect = true;
+            bool perfect = true;
             if (inputMask == null)
             {
                 Debug.LogWarning("OnInputCommand: Parameter 'inputMask' is NULL.");

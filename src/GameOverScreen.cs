@@ -63,29 +63,29 @@ public class GameOverScreen : Singleton<GameOverScreen>
     /// </summary>
     public void SetColorScheme(Color active, Color inactive, Color shadow, Color background)
     {
-        Result.GetComponent<GUIText>().color = inactive.WithAlpha(Result.GetComponent<GUIText>().color.a);
+        Result.color = inactive.WithAlpha(Result.color.a);
 
-        Time.GetComponent<GUIText>().color = inactive.WithAlpha(Time.GetComponent<GUIText>().color.a);
+        Time.color = inactive.WithAlpha(Time.color.a);
 
-        ScoreTitle.GetComponent<GUIText>().color = inactive.WithAlpha(ScoreTitle.GetComponent<GUIText>().color.a);
+        ScoreTitle.color = inactive.WithAlpha(ScoreTitle.color.a);
 
-        AccuracyTitle.GetComponent<GUIText>().color = inactive.WithAlpha(AccuracyTitle.GetComponent<GUIText>().color.a);
+        AccuracyTitle.color = inactive.WithAlpha(AccuracyTitle.color.a);
 
-        GWPMTitle.GetComponent<GUIText>().color = inactive.WithAlpha(GWPMTitle.GetComponent<GUIText>().color.a);
+        GWPMTitle.color = inactive.WithAlpha(GWPMTitle.color.a);
 
-        NWPMTitle.GetComponent<GUIText>().color = inactive.WithAlpha(NWPMTitle.GetComponent<GUIText>().color.a);
+        NWPMTitle.color = inactive.WithAlpha(NWPMTitle.color.a);
 
-        PerfectWordsTitle.GetComponent<GUIText>().color = inactive.WithAlpha(PerfectWordsTitle.GetComponent<GUIText>().color.a);
+        PerfectWordsTitle.color = inactive.WithAlpha(PerfectWordsTitle.color.a);
 
-        HighestSeriesTitle.GetComponent<GUIText>().color = inactive.WithAlpha(HighestSeriesTitle.GetComponent<GUIText>().color.a);
+        HighestSeriesTitle.color = inactive.WithAlpha(HighestSeriesTitle.color.a);
 
-        ModeSpecificTitle.GetComponent<GUIText>().color = inactive.WithAlpha(ModeSpecificTitle.GetComponent<GUIText>().color.a);
+        ModeSpecificTitle.color = inactive.WithAlpha(ModeSpecificTitle.color.a);
         // This copies the alpha of ModeSpecificTitle, not of ModeSpecificShared itself.
-        ModeSpecificShared.GetComponent<GUIText>().color = inactive.WithAlpha(ModeSpecificTitle.GetComponent<GUIText>().color.a);
+        ModeSpecificShared.color = inactive.WithAlpha(ModeSpecificTitle.color.a);
 
-        Info.GetComponent<GUIText>().color = inactive.WithAlpha(Info.GetComponent<GUIText>().color.a);
+        Info.color = inactive.WithAlpha(Info.color.a);
 
-        Background.GetComponent<GUITexture>().color = background.WithAlpha(Background.GetComponent<GUITexture>().color.a);
+        Background.color = background.WithAlpha(Background.color.a);
     }
 
     /// <summary>
@@ -94,29 +94,29 @@ public class GameOverScreen : Singleton<GameOverScreen>
     /// </summary>
     public void SetPlayerColorScheme(Color local, Color remote)
     {
-        HeadOwn.GetComponent<GUIText>().color = local.WithAlpha(HeadOwn.GetComponent<GUIText>().color.a);
-        HeadOther.GetComponent<GUIText>().color = remote.WithAlpha(HeadOther.GetComponent<GUIText>().color.a);
+        HeadOwn.color = local.WithAlpha(HeadOwn.color.a);
+        HeadOther.color = remote.WithAlpha(HeadOther.color.a);
 
-        ScoreOwn.GetComponent<GUIText>().color = local.WithAlpha(ScoreOwn.GetComponent<GUIText>().color.a);
-        ScoreOther.GetComponent<GUIText>().color = remote.WithAlpha(ScoreOther.GetComponent<GUIText>().color.a);
+        ScoreOwn.color = local.WithAlpha(ScoreOwn.color.a);
+        ScoreOther.color = remote.WithAlpha(ScoreOther.color.a);
 
-        AccuracyOwn.GetComponent<GUIText>().color = local.WithAlpha(AccuracyOwn.GetComponent<GUIText>().color.a);
-        AccuracyOther.GetComponent<GUIText>().color = remote.WithAlpha(AccuracyOther.GetComponent<GUIText>().color.a);
+        AccuracyOwn.color = local.WithAlpha(AccuracyOwn.color.a);
+        AccuracyOther.color = remote.WithAlpha(AccuracyOther.color.a);
 
-        GWPMOwn.GetComponent<GUIText>().color = local.WithAlpha(GWPMOwn.GetComponent<GUIText>().color.a);
-        GWPMOther.GetComponent<GUIText>().color = remote.WithAlpha(GWPMOther.GetComponent<GUIText>().color.a);
+        GWPMOwn.color = local.WithAlpha(GWPMOwn.color.a);
+        GWPMOther.color = remote.WithAlpha(GWPMOther.color.a);
 
-        NWPMOwn.GetComponent<GUIText>().color = local.WithAlpha(NWPMOwn.GetComponent<GUIText>().color.a);
-        NWPMOther.GetComponent<GUIText>().color = remote.WithAlpha(NWPMOther.GetComponent<GUIText>().color.a);
+        NWPMOwn.color = local.WithAlpha(NWPMOwn.color.a);
+        NWPMOther.color = remote.WithAlpha(NWPMOther.color.a);
 
-        PerfectWordsOwn.GetComponent<GUIText>().color = local.WithAlpha(PerfectWordsOwn.GetComponent<GUIText>().color.a);
-        PerfectWordsOther.GetComponent<GUIText>().color = remote.WithAlpha(PerfectWordsOther.GetComponent<GUIText>().color.a);
+        PerfectWordsOwn.color = local.WithAlpha(PerfectWordsOwn.color.a);
+        PerfectWordsOther.color = remote.WithAlpha(PerfectWordsOther.color.a);
 
-        HighestSeriesOwn.GetComponent<GUIText>().color = local.WithAlpha(HighestSeriesOwn.GetComponent<GUIText>().color.a);
-        HighestSeriesOther.GetComponent<GUIText>().color = remote.WithAlpha(HighestSeriesOther.GetComponent<GUIText>().color.a);
+        HighestSeriesOwn.color = local.WithAlpha(HighestSeriesOwn.color.a);
+        HighestSeriesOther.color = remote.WithAlpha(HighestSeriesOther.color.a);
 
-        ModeSpecificOwn.GetComponent<GUIText>().color = local.WithAlpha(ModeSpecificOwn.GetComponent<GUIText>().color.a);
-        ModeSpecificOther.GetComponent<GUIText>().color = remote.WithAlpha(ModeSpecificOther.GetComponent<GUIText>().color.a);
+        ModeSpecificOwn.color = local.WithAlpha(ModeSpecificOwn.color.a);
+        ModeSpecificOther.color = remote.WithAlpha(ModeSpecificOther.color.a);
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ public class HorizontalLineShadow : MonoBehaviourExtended
         Rect newRect = GetComponent<GUITexture>().pixelInset;
         // The offset is the vertical part of the unit vector from current to last screen position
         // times 5; moving straight up puts it 5 pixels below.
-        newRect.y = ((lastPos - currentPos).normalized * Mathf.Sign((lastPos - currentPos).sqrMagnitude) * 5.0f).y;
+        newRect.y = ((lastPos - currentPos).normalized * 5.0f).y;
         GetComponent<GUITexture>().pixelInset = newRect;
         lastPos = currentPos;
     }

@@ -50,7 +50,7 @@ public class MenuEntry : MonoBehaviourExtended {
 		PlayerText.text = string.Empty.PadRight(GetWord().Length, '\u00A0');
 		
 		// NOTE: Use local coordinates to make this work for percentages of the screen height (instead of absolutes)
-		float height = 1.0f * TargetText.GetScreenRect().height / Screen.height;
+		float height = TargetText.GetScreenRect().height / Screen.height;
 		PlayerText.gameObject.transform.localPosition = new Vector3(PlayerText.gameObject.transform.localPosition.x, -height, PlayerText.gameObject.transform.localPosition.z);
 	}
 	

@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class MenuErrorOk : MenuEntryCallback {
 
-	static System.Action bt;
-
 	/// <summary>
 	/// Closes the error page first and notifies the main menu a second later.
 	/// </summary>

@@ -24,7 +24,7 @@ public class MenuHost : MenuEntryCallback {
 	void doPing() {
 		pingCount++;
 		ping = new Ping(pingAddress);
-		ExecuteWithScheduler(CategoryType.System, pingCount * 1, pingCheck);
+		ExecuteWithScheduler(CategoryType.System, pingCount, pingCheck);
 	}
 	
 	void host(bool facilitatorAvailable) {
@@ -35,7 +35,7 @@ public class MenuHost : MenuEntryCallback {
 		Debug.Log("facilitatorAvailable: " + facilitatorAvailable);
 		Debug.Log("useNat: " + !Network.HavePublicAddress());
 		// NAT is requested only when the facilitator is reachable and there is no public address.
-		NetworkConnectionError error = Network.InitializeServer(4, Globals.Port, facilitatorAvailable ? !Network.HavePublicAddress() : false);
+		NetworkConnectionError error = Network.InitializeServer(4, Globals.Port, facilitatorAvailable && !Network.HavePublicAddress());
 		
 		if (error != NetworkConnectionError.NoError) {
 			WaitingText.text = "Could not start server at port " + Globals.Port + ".";

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -19,6 +18,6 @@ public class MenuSwitchMode : MenuEntryCallback
     public override void Callback()
     {
         // Delayed by 0.5 seconds through the scheduler and tied to the GameController object.
-        SchedulingManager.QueueAction(CategoryType.System, 0.5f, new Action(() => GameController.StartGame(Mode)), GameController.Instance.gameObject);
+        SchedulingManager.QueueAction(CategoryType.System, 0.5f, () => GameController.StartGame(Mode), GameController.Instance.gameObject);
     }
 }

@@ -74,7 +74,7 @@ public class MetricsManager : Singleton<MetricsManager> {
 			if(count == 0)
 				return 0;
 			else
-				return sum / (float) count;
+				return sum / count;
 		}
 	}
 

@@ -53,8 +53,7 @@ public class OptionsManager : Singleton<OptionsManager>, IOptionsManager
 			IOptionsManager actualOptionsManager;
 			if (HasAuthority)
 			{
-				IOptionsManager localOptionsManager = Singleton<StoredOptionsManager>.Instance;
-				actualOptionsManager = localOptionsManager;
+				actualOptionsManager = Singleton<StoredOptionsManager>.Instance;
 			}
 			else
 			{
@@ -451,10 +450,9 @@ public class OptionsManager : Singleton<OptionsManager>, IOptionsManager
         {
             // The stored flag counts only while the named file exists, so a deleted custom scheme
             // file falls back to the built-in scheme without changing the stored setting.
-            return (Singleton<StoredOptionsManager>.Instance.CustomColorScheme != string.Empty &&
-                    FileSystemManager.ExistsGeneralColorsFile(Singleton<StoredOptionsManager>.Instance.CustomColorScheme))
-                ? Singleton<StoredOptionsManager>.Instance.UseCustomColorScheme
-                : false;
+            return Singleton<StoredOptionsManager>.Instance.CustomColorScheme != string.Empty &&
+                   FileSystemManager.ExistsGeneralColorsFile(Singleton<StoredOptionsManager>.Instance.CustomColorScheme) &&
+                   Singleton<StoredOptionsManager>.Instance.UseCustomColorScheme;
         }
         set
         {
@@ -554,10 +552,9 @@ public class OptionsManager : Singleton<OptionsManager>, IOptionsManager
     {
         get
         {
-            return (Singleton<StoredOptionsManager>.Instance.CustomPlayerColorScheme != string.Empty &&
-                    FileSystemManager.ExistsPlayerColorsFile(Singleton<StoredOptionsManager>.Instance.CustomPlayerColorScheme))
-                ? Singleton<StoredOptionsManager>.Instance.UseCustomPlayerColorScheme
-                : false;
+            return Singleton<StoredOptionsManager>.Instance.CustomPlayerColorScheme != string.Empty &&
+                   FileSystemManager.ExistsPlayerColorsFile(Singleton<StoredOptionsManager>.Instance.CustomPlayerColorScheme) &&
+                   Singleton<StoredOptionsManager>.Instance.UseCustomPlayerColorScheme;
         }
         set
         {
@@ -887,9 +884,10 @@ public class OptionsManager : Singleton<OptionsManager>, IOptionsManager
 		{
 			// A custom dictionary selected on the remote manager is accepted without checking for
 			// a local file, because the client receives it from the host.
-			return (ActualOptionsManager.CustomDictionary != string.Empty &&
-			        (ActualOptionsManager is RemoteOptionsManager ||
-			         FileSystemManager.ExistsDictionaryFile(ActualOptionsManager.CustomDictionary)) ? ActualOptionsManager.UseCustomDictionary : false);
+			return ActualOptionsManager.CustomDictionary != string.Empty &&
+			       (ActualOptionsManager is RemoteOptionsManager ||
+			        FileSystemManager.ExistsDictionaryFile(ActualOptionsManager.CustomDictionary)) &&
+			       ActualOptionsManager.UseCustomDictionary;
 		}
 		set
 		{

@@ -584,9 +584,8 @@ public class StatisticsAPIManager : Singleton<StatisticsAPIManager>, ILoadingInB
         // condition is never valid.
         return Singleton<OptionsManager>.Instance.VictoryCondition == VictoryCondition.Scorelimit
                         ? Singleton<OptionsManager>.Instance.ScoreLimit >= 25
-                        : Singleton<OptionsManager>.Instance.VictoryCondition == VictoryCondition.Timelimit
-                        ? Singleton<OptionsManager>.Instance.TimeLimit >= 2
-                        : false;
+                        : Singleton<OptionsManager>.Instance.VictoryCondition == VictoryCondition.Timelimit &&
+                          Singleton<OptionsManager>.Instance.TimeLimit >= 2;
     }
     public static bool WordLengthValid()
     {

@@ -415,9 +415,7 @@ public class SteamStatistics : StatisticsImplementation
 
     private void OnLeaderboardScoreUploadedResult(Steamworks.LeaderboardScoreUploaded_t pCallback, bool bIOFailure)
     {
-        if (pCallback.m_bSuccess == 1)
-        { }
-        else
+        if (pCallback.m_bSuccess != 1)
         {
             Debug.LogWarning("Failed to upload score to leaderboard '" + pendingLeaderboards.Peek().id + "'!");
         }
@@ -649,7 +647,7 @@ public class SteamStatistics : StatisticsImplementation
         {
             Debug.Log(convertIPToString(ip) + ":" + port);
 
-            Network.Connect(convertIPToString(ip), (int)port);
+            Network.Connect(convertIPToString(ip), port);
         }
 
         return success;
@@ -688,7 +686,7 @@ public class SteamStatistics : StatisticsImplementation
         {
             Debug.Log(convertIPToString(ip) + ":" + port);
 
-            Network.Connect(convertIPToString(ip), (int)port);
+            Network.Connect(convertIPToString(ip), port);
         }
         else
         {
@@ -703,24 +701,20 @@ public class SteamStatistics : StatisticsImplementation
 
     private uint convertIPFromString(string ip)
     {
-        string[] array = ip.Split(new char[]{'.'});
+        string[] octets = ip.Split(new char[]{'.'});
 
-        uint output = ((UInt32.Parse(array[0]) << 24)
-                     + (UInt32.Parse(array[1]) << 16)
-                     + (UInt32.Parse(array[2]) << 8)
-                     + UInt32.Parse(array[3]));
-
-        return output;
+        return (UInt32.Parse(octets[0]) << 24)
+             + (UInt32.Parse(octets[1]) << 16)
+             + (UInt32.Parse(octets[2]) << 8)
+             + UInt32.Parse(octets[3]);
     }
 
     private string convertIPToString(uint ip)
     {
-        string output = ((ip >> 24) & 0xFF) + "."
-                      + ((ip >> 16) & 0xFF) + "."
-                      + ((ip >> 8) & 0xFF) + "."
-                      + (ip & 0xFF);
-
-        return output;
+        return ((ip >> 24) & 0xFF) + "."
+             + ((ip >> 16) & 0xFF) + "."
+             + ((ip >> 8) & 0xFF) + "."
+             + (ip & 0xFF);
     }
 
     public override bool ProcessPendingInvitation()

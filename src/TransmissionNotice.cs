@@ -51,7 +51,7 @@ public class TransmissionNotice : Singleton<TransmissionNotice>
     /// The dots are padded with non-breaking spaces to three characters, so the text width stays
     /// the same. For example, one dot gives ". " followed by two padding spaces.
     /// </summary>
-    string getText(bool sending, int dotCount)
+    string getText(bool sending, int dots)
     {
         string prefix = string.Empty;
 
@@ -65,9 +65,7 @@ public class TransmissionNotice : Singleton<TransmissionNotice>
             prefix = "Receiving dictionary (" + Mathf.Round(OptionsManager.Instance.GetDictLastTransmissionPercentage() * 100f) + "%)";
         }
 
-        string text = prefix.PadRight(prefix.Length + Mathf.FloorToInt(dotCount), '.').PadRight(prefix.Length + 3, '\u00A0');
-        GetComponent<GUIText>().text = text;
-        return text;
+        return prefix.PadRight(prefix.Length + dots, '.').PadRight(prefix.Length + 3, '\u00A0');
     }
 
     public static void Disable()

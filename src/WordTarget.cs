@@ -175,7 +175,7 @@ public abstract class WordTarget : MonoBehaviourExtended
 
         // The rows sit one line below (local player) and one line above (other player) the word,
         // in viewport units so this holds at any resolution.
-        float height = 1.0f * TargetText.GetScreenRect().height / Screen.height;
+        float height = TargetText.GetScreenRect().height / Screen.height;
         Vector3 targetPosition = TargetText.transform.localPosition;
         PlayerTexts[0].transform.localPosition = new Vector3(targetPosition.x, targetPosition.y - height, PlayerTexts[0].transform.localPosition.z);
         PlayerTexts[1].transform.localPosition = new Vector3(targetPosition.x, targetPosition.y + height, PlayerTexts[1].transform.localPosition.z);
