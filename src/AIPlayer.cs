@@ -96,10 +96,10 @@ public class AIPlayer : MonoBehaviourExtended
 
             // The miss chance falls as AISpeed rises; at AISpeed equal to MAX_AISPEED it is
             // 1/(20*MAX_AISPEED).
-            float maxMissPercentage = (OptionsManager.MAX_AISPEED + 1f - OptionsManager.Instance.AISpeed)
+            float missChance = (OptionsManager.MAX_AISPEED + 1f - OptionsManager.Instance.AISpeed)
                 / (OptionsManager.MAX_AISPEED * 20f);
 
-            if (UnityEngine.Random.Range(0f, 1f) < maxMissPercentage)
+            if (UnityEngine.Random.Range(0f, 1f) < missChance)
                 c = (c == 't' ? 'f' : 't');
 
             GameController.Instance.ProcessString(c.ToString(), playerId);

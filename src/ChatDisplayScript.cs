@@ -65,11 +65,11 @@ public class ChatDisplayScript : Singleton<ChatDisplayScript>
 
         Rect rect = new Rect();
 
-        int start = lines.Length;
+        int currentLine = lines.Length;
 
         for (int i = 0; i < words.Length; i++)
         {
-            guiText.text = pendingLines[start] + words[i] + " ";
+            guiText.text = pendingLines[currentLine] + words[i] + " ";
 
             rect = guiText.GetScreenRect();
 
@@ -77,10 +77,10 @@ public class ChatDisplayScript : Singleton<ChatDisplayScript>
             {
                 pendingLines.Add(string.Empty);
 
-                start++;
+                currentLine++;
             }
 
-            pendingLines[start] += words[i] + " ";
+            pendingLines[currentLine] += words[i] + " ";
         }
 
         guiText.text = string.Empty;

@@ -27,9 +27,9 @@ public class DictionaryCheckStatus : MonoBehaviourExtended
     {
         // In multiplayer, a custom dictionary that is not yet initialised means waiting for the
         // host to send it.
-        bool active = IsNetworkActive && Singleton<OptionsManager>.Instance.UseCustomDictionary && !Singleton<DictionaryManager>.Instance.Initialized;
+        bool waitingForDictionary = IsNetworkActive && Singleton<OptionsManager>.Instance.UseCustomDictionary && !Singleton<DictionaryManager>.Instance.Initialized;
 
-        bool currentIsActive = active || Singleton<DictionaryManager>.Instance.TempListProcessing || !Singleton<DictionaryManager>.Instance.TempListValid;
+        bool currentIsActive = waitingForDictionary || Singleton<DictionaryManager>.Instance.TempListProcessing || !Singleton<DictionaryManager>.Instance.TempListValid;
         // Reset only when the state flips or the entry's colour drifts from the inactive colour,
         // so the menu entry is not reset every frame.
         if ( (!IsNetworkActive && (isActive != currentIsActive || MenuEntrySP.Focussed != !currentIsActive || (isActive && MenuEntrySP.PlayerText.color != OptionsManager.GetInactiveColor())) ) ||
@@ -49,6 +49,6 @@ public class DictionaryCheckStatus : MonoBehaviourExtended
             isActive = currentIsActive;
         }
 
-        TransmissionInfoText.text = active ? "Waiting for dictionary transmission..." : string.Empty;
+        TransmissionInfoText.text = waitingForDictionary ? "Waiting for dictionary transmission..." : string.Empty;
     }
 }

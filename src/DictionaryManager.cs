@@ -108,9 +108,9 @@ public class DictionaryManager : Singleton<DictionaryManager>, ILoadingInBackgro
         var startingChar = UnityEngine.Random.Range(0, database.GetLength(0));
 
         // Lengths over 30 use the last column; e.g. length 40 reads index 29.
-        var finalLength = Mathf.Min(length - 1, database.GetLength(1) - 1);
+        var lengthIndex = Mathf.Min(length - 1, database.GetLength(1) - 1);
 
-        if (database[startingChar, finalLength].Count == 0)
+        if (database[startingChar, lengthIndex].Count == 0)
         {
             var minDatasetFirstChar = 0;
             var minDatasetFirstCharWord = string.Empty;
@@ -122,10 +122,10 @@ public class DictionaryManager : Singleton<DictionaryManager>, ILoadingInBackgro
             for (int charOffset = 0; charOffset < database.GetLength(0); charOffset++)
             {
                 loopChar = (startingChar + charOffset) % database.GetLength(0);
-                if (database[loopChar, finalLength].Count > 0 && tempDatabaseCount[loopChar] < minDatasetFirstChardDatasetCount)
+                if (database[loopChar, lengthIndex].Count > 0 && tempDatabaseCount[loopChar] < minDatasetFirstChardDatasetCount)
                 {
                     minDatasetFirstChar = loopChar;
-                    minDatasetFirstCharWord = GetRandomWordFromList(database[loopChar, finalLength]);
+                    minDatasetFirstCharWord = GetRandomWordFromList(database[loopChar, lengthIndex]);
                     minDatasetFirstChardDatasetCount = tempDatabaseCount[loopChar];
                 }
             }
@@ -157,13 +157,13 @@ public class DictionaryManager : Singleton<DictionaryManager>, ILoadingInBackgro
             // Default lists get a repeated-letter word rather than the message.
             if (loadedDictionary.Type == DictionaryType.Default)
             {
-                return generateWord(startingChar, finalLength);
+                return generateWord(startingChar, lengthIndex);
             }
 
             return "No word found";
         }
 
-        return GetRandomWordFromList(database[startingChar, finalLength]);
+        return GetRandomWordFromList(database[startingChar, lengthIndex]);
     }
 
     public static string GetWord(char firstChar, int requestedLength)
@@ -177,9 +177,9 @@ public class DictionaryManager : Singleton<DictionaryManager>, ILoadingInBackgro
         var length = (requestedLength > 0) ? requestedLength : NextWordLength;
         // firstChar is expected to be a Latin letter; anything else gives an index outside 0–25.
         var charIndex = char.ToLower(firstChar) - 'a';
-        var finalLength = Mathf.Min(length - 1, database.GetLength(1) - 1);
+        var lengthIndex = Mathf.Min(length - 1, database.GetLength(1) - 1);
 
-        if (database[charIndex, finalLength].Count == 0)
+        if (database[charIndex, lengthIndex].Count == 0)
         {
             var minDatasetFirstChar = 0;
             var minDatasetFirstCharWord = string.Empty;
@@ -194,10 +194,10 @@ public class DictionaryManager : Singleton<DictionaryManager>, ILoadingInBackgro
                 for (int charOffset = 0; charOffset < database.GetLength(0); charOffset++)
                 {
                     loopChar = (charIndex + charOffset) % database.GetLength(0);
-                    if (database[loopChar, finalLength].Count > 0 && tempDatabaseCount[loopChar] < minDatasetFirstChardDatasetCount)
+                    if (database[loopChar, lengthIndex].Count > 0 && tempDatabaseCount[loopChar] < minDatasetFirstChardDatasetCount)
                     {
                         minDatasetFirstChar = loopChar;
-                        minDatasetFirstCharWord = GetRandomWordFromList(database[loopChar, finalLength]);
+                        minDatasetFirstCharWord = GetRandomWordFromList(database[loopChar, lengthIndex]);
                         minDatasetFirstChardDatasetCount = tempDatabaseCount[loopChar];
                     }
                 }
@@ -230,13 +230,13 @@ public class DictionaryManager : Singleton<DictionaryManager>, ILoadingInBackgro
 
             if (loadedDictionary.Type == DictionaryType.Default)
             {
-                return generateWord(charIndex, finalLength);
+                return generateWord(charIndex, lengthIndex);
             }
 
             return "No word found";
         }
 
-        return GetRandomWordFromList(database[charIndex, finalLength]);
+        return GetRandomWordFromList(database[charIndex, lengthIndex]);
     }     
 
     private string GetRandomWordFromList(IList<string> list)
@@ -594,10 +594,10 @@ public class DictionaryManager : Singleton<DictionaryManager>, ILoadingInBackgro
         FileSystemManager.SetDictionaryFileContent("temp.txt", result);
     }
 
-    private string generateWord(int first, int length)
+    private string generateWord(int charIndex, int lengthIndex)
     {
-        // Fills the length with the first letter; e.g. first 0 and index 4 give "aaaaa".
-        char firstChar = (char)('a' + first);
-        return firstChar.ToString().PadRight(length + 1, firstChar);
+        // Fills the length with the first letter; e.g. charIndex 0 and lengthIndex 4 give "aaaaa".
+        char firstChar = (char)('a' + charIndex);
+        return firstChar.ToString().PadRight(lengthIndex + 1, firstChar);
     }
 }

@@ -83,8 +83,8 @@ public class FieldIndicator : GuiTextureFader
 
   public static int GetMaxCountForWordLength(int wordLength)
   {
-    float len = GUIManager.GetWordTargetBoundingBox(string.Empty.PadRight(wordLength, 'a')).width;
-    return Mathf.Min(5, Mathf.FloorToInt(Screen.width / len));
+    float wordWidth = GUIManager.GetWordTargetBoundingBox(string.Empty.PadRight(wordLength, 'a')).width;
+    return Mathf.Min(5, Mathf.FloorToInt(Screen.width / wordWidth));
   }
 
   public void FadeAlpha(float alphaTarget, float duration)

@@ -5,7 +5,7 @@ public class GameController : Singleton<GameController>, TextInputTarget, Typing
 {
     public GameMode[] modes;
 
-    int currentMode;
+    int currentModeId;
 
     // set local
     bool pausedLocal;
@@ -14,12 +14,12 @@ public class GameController : Singleton<GameController>, TextInputTarget, Typing
     bool pausedRemote;
 
     /// <summary>
-    /// currentMode is used unchecked here; setMode ignores out-of-range ids, but OnLevelLoaded
+    /// currentModeId is used unchecked here; setMode ignores out-of-range ids, but OnLevelLoaded
     /// assigns the stored id directly.
     /// </summary>
     GameMode mode
     {
-        get { return modes[currentMode]; }
+        get { return modes[currentModeId]; }
     }
 
     // public
@@ -57,7 +57,7 @@ public class GameController : Singleton<GameController>, TextInputTarget, Typing
         if (modeId < 0 || modeId >= modes.Length)
             return;
 
-        currentMode = modeId;
+        currentModeId = modeId;
     }
 
     public static string GetModeName(int modeId)
@@ -73,9 +73,9 @@ public class GameController : Singleton<GameController>, TextInputTarget, Typing
         return Instance.modes[modeId].MpOnly;
     }
 
-    public static void StartGame(int mode)
+    public static void StartGame(int modeId)
     {
-        SetMode(mode);
+        SetMode(modeId);
 
         // Only the authority loads the level, so both peers do not trigger the load.
         if (HasAuthority)
@@ -133,7 +133,7 @@ public class GameController : Singleton<GameController>, TextInputTarget, Typing
 
     public static void RestartGame()
     {
-        StartGame(Instance.currentMode);
+        StartGame(Instance.currentModeId);
     }
 
     // lobby and gameplay only
@@ -173,7 +173,7 @@ public class GameController : Singleton<GameController>, TextInputTarget, Typing
         if (Loader.IsLevelNameLoaded(Loader.Instance.LobbyLevel))
         {
             // load gamemode
-            currentMode = IsNetworkActive ? StoredOptionsManager.Instance.GameModeIdMp : StoredOptionsManager.Instance.GameModeIdSp;
+            currentModeId = IsNetworkActive ? StoredOptionsManager.Instance.GameModeIdMp : StoredOptionsManager.Instance.GameModeIdSp;
         }
     }
 

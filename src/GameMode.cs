@@ -652,21 +652,21 @@ public abstract class GameMode : MonoBehaviourExtended, TextInputTarget
             {
                 // Taking the minimum keeps lastScoreLeft from ever rising, so each warning plays
                 // at most once per round.
-                float maxScoreLeft = Mathf.Min(lastScoreLeft, Singleton<OptionsManager>.Instance.ScoreLimit - newScore);
-                if (lastScoreLeft > 1 && maxScoreLeft <= 1)
+                float scoreLeft = Mathf.Min(lastScoreLeft, Singleton<OptionsManager>.Instance.ScoreLimit - newScore);
+                if (lastScoreLeft > 1 && scoreLeft <= 1)
                 {
                     EffectsManager.PlayLeftPoints01Sound();
                 }
-                else if (lastScoreLeft > 3 && maxScoreLeft <= 3)
+                else if (lastScoreLeft > 3 && scoreLeft <= 3)
                 {
                     EffectsManager.PlayLeftPoints03Sound();
                 }
-                else if (lastScoreLeft > 10 && maxScoreLeft <= 10)
+                else if (lastScoreLeft > 10 && scoreLeft <= 10)
                 {
                     EffectsManager.PlayLeftPoints10Sound();
                 }
 
-                lastScoreLeft = maxScoreLeft;
+                lastScoreLeft = scoreLeft;
             }
         }
     }

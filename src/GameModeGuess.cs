@@ -263,11 +263,11 @@ public class GameModeGuess : GameMode
 
         if (HasAuthority)
         {
-            foreach (int tmpId in wordTargetsAllById.Keys)
+            foreach (int otherId in wordTargetsAllById.Keys)
             {
-                if (tmpId != targetId)
+                if (otherId != targetId)
                 {
-                    WordTargetManager.DestroyWord(tmpId);
+                    WordTargetManager.DestroyWord(otherId);
                 }
             }
         }

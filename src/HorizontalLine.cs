@@ -129,12 +129,12 @@ public class HorizontalLine : Singleton<HorizontalLine>
           speed = StartSpeed;
          }
 
-      UnityEngine.Rect r = shadowTexture.pixelInset;
+      UnityEngine.Rect inset = shadowTexture.pixelInset;
       // For direction 1 the shadow inset is y -5 with height 5, below the line; for -1 it is y 5
       // with height -5, above it. Direction 0 gives zero height.
-      r.y = -direction * pixelOffsetValue;
-      r.height = direction * pixelOffsetValue;
-      shadowTexture.pixelInset = r;
+      inset.y = -direction * pixelOffsetValue;
+      inset.height = direction * pixelOffsetValue;
+      shadowTexture.pixelInset = inset;
 
       // Both colour handlers are called; each only acts for its own direction, so the matching one
       // recolours the line.
@@ -150,25 +150,25 @@ public class HorizontalLine : Singleton<HorizontalLine>
 
     void OnSerializeNetworkView(BitStream stream, NetworkMessageInfo info)
     {
-        float f = 0;
-        float s = 0;
+        float positionY = 0;
+        float lineSpeed = 0;
         if (stream.isWriting)
         {
-            f = transform.position.y;
-            stream.Serialize(ref f);
-            s = speed;
-            stream.Serialize(ref s);
+            positionY = transform.position.y;
+            stream.Serialize(ref positionY);
+            lineSpeed = speed;
+            stream.Serialize(ref lineSpeed);
         }
         else
         {
-            stream.Serialize(ref f);
+            stream.Serialize(ref positionY);
             // The field is mirrored between peers, so a received y of 0.3 is placed at 0.7.
-            gameObject.SetPositionY(1F - f);
+            gameObject.SetPositionY(1F - positionY);
 
             //correct speed
-            stream.Serialize(ref s);
+            stream.Serialize(ref lineSpeed);
             // Speed is overwritten from the sender so the two peers accelerate in step.
-            speed = s;
+            speed = lineSpeed;
         }
     }
 }

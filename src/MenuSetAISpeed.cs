@@ -15,12 +15,12 @@ public class MenuSetAISpeed : MenuInputCallback
     
     public override void Callback(string text)
     {
-        float aISpeed;
+        float aiSpeed;
 
         // Commas become dots so "1,5" and "1.5" both parse as 1.5 whatever the system culture is.
-        if (float.TryParse(text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out aISpeed))
+        if (float.TryParse(text.Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out aiSpeed))
         {
-            Singleton<OptionsManager>.Instance.AISpeed = aISpeed;
+            Singleton<OptionsManager>.Instance.AISpeed = aiSpeed;
             // Unparsable input leaves the value and the menu unchanged.
             Menu.RemoveMenuGroup();
         }

@@ -371,11 +371,11 @@ public class OptionsManager : Singleton<OptionsManager>, IOptionsManager
 	{
 		string schemeContent = players ? FileSystemManager.GetPlayerColorsFileContent(filename) : FileSystemManager.GetGeneralColorsFileContent(filename);
 		
-		int i = 0;
+		int colorIndex = 0;
 		string[] lines = schemeContent.Split('\n');
-		foreach (string lineR in lines)
+		foreach (string rawLine in lines)
 		{
-			string line = lineR.Replace("\r", string.Empty);
+			string line = rawLine.Replace("\r", string.Empty);
 			// Only lines of the form RGBA(r,g,b,a) are counted. Lines with a different form do not
 			// move the index, but an RGBA line with the wrong number of values still uses up an
 			// index.
@@ -389,10 +389,10 @@ public class OptionsManager : Singleton<OptionsManager>, IOptionsManager
 					// may be read differently under a culture that uses a comma as the decimal
 					// separator.
 					Color color = new Color(float.Parse(rgba[0]), float.Parse(rgba[1]), float.Parse(rgba[2]), float.Parse(rgba[3]));
-					applyColor(color, i);
+					applyColor(color, colorIndex);
 				}
 
-				i++;
+				colorIndex++;
 			}
 		}
 	}
@@ -747,23 +747,23 @@ public class OptionsManager : Singleton<OptionsManager>, IOptionsManager
 	{
 		get
 		{
-			float ComboModifierValue = 0;
+			float comboModifierValue = 0;
 			switch (ComboModifier)
 			{
 				case ComboModifier.None:
-					ComboModifierValue = 0.0f;
+					comboModifierValue = 0.0f;
 					break;
 				case ComboModifier.Weak:
-					ComboModifierValue = 0.5f;
+					comboModifierValue = 0.5f;
 					break;
 				case ComboModifier.Medium:
-					ComboModifierValue = 1.0f;
+					comboModifierValue = 1.0f;
 					break;
 				case ComboModifier.Strong:
-					ComboModifierValue = 2.0f;
+					comboModifierValue = 2.0f;
 					break;
 			}
-			return ComboModifierValue;
+			return comboModifierValue;
 		}
 	}
 
@@ -840,8 +840,8 @@ public class OptionsManager : Singleton<OptionsManager>, IOptionsManager
 				{
 					// Passing null content asks the loader whether a transfer should start; a part
 					// request is sent only when it returns true.
-					bool dictionaryIsLocal = DictionaryManager.ReceiveDatabase(dictionaryId, null, true, false);
-					if (dictionaryIsLocal)
+					bool transferNeeded = DictionaryManager.ReceiveDatabase(dictionaryId, null, true, false);
+					if (transferNeeded)
 					{
 						lock (clientMutex)
 						{

@@ -64,7 +64,7 @@ public class RemoteOptionsManager : Singleton<RemoteOptionsManager>, IOptionsMan
     public float SpeedModifier { get { return speedModifier; } set { speedModifier = value; } }
 
     /// <summary>
-    /// AI speed and online stats are back to pass-through, so they keep the stored value.
+    /// AI speed and online stats pass through to the stored settings, so they keep the stored value.
     /// </summary>
     public float AISpeed { get { return Singleton<StoredOptionsManager>.Instance.AISpeed; } set { Singleton<StoredOptionsManager>.Instance.AISpeed = value; } }
 

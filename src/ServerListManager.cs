@@ -11,7 +11,7 @@ public class ServerListManager : Singleton<ServerListManager>
     private int page;
     private bool refreshing;
 
-    public delegate void OnServerDataUpdateAction(int count);
+    public delegate void OnServerDataUpdateAction(int index);
 
     public static event OnServerDataUpdateAction OnServerDataUpdate;
 
@@ -27,11 +27,11 @@ public class ServerListManager : Singleton<ServerListManager>
         }
     }
 
-    public void PropagedOnServerDataUpdate(int count)
+    public void PropagedOnServerDataUpdate(int index)
     {
         if (OnServerDataUpdate != null)
         {
-            OnServerDataUpdate(count);
+            OnServerDataUpdate(index);
         }
     }
 
@@ -106,12 +106,12 @@ public class ServerListManager : Singleton<ServerListManager>
     }
 
     /// <summary>
-    /// ID is the slot on the current page; returns null when that slot lies past the end of the
+    /// slot is a position on the current page; returns null when it lies past the end of the
     /// list, e.g. slot 1 on page 1 with 7 servers.
     /// </summary>
-    private ServerData getServer(int ID)
+    private ServerData getServer(int slot)
     {
-        int index = page * pageLength + ID;
+        int index = page * pageLength + slot;
         if (index < Count)
         {
             return StatisticsAPIManager.Lobbies[index];
@@ -137,9 +137,9 @@ public class ServerListManager : Singleton<ServerListManager>
         Instance.switchPage();
     }
 
-    public static ServerData GetServer(int ID)
+    public static ServerData GetServer(int slot)
     {
-        return Instance.getServer(ID);
+        return Instance.getServer(slot);
     }
 
     public static void OnServerDataUpdated(int index)

@@ -103,16 +103,16 @@ public class StatisticsImplementation : MonoBehaviourExtended
         if (Application.isEditor)
         {
             int count = 7;
-            ServerData[] sd = new ServerData[count];
+            ServerData[] lobbies = new ServerData[count];
             for (int i = 0; i < count; i++)
             {
-                sd[i] = new ServerData(i, i, i, "Testserver #" + i, 0, 0, string.Empty, 0L, 1, 2);
+                lobbies[i] = new ServerData(i, i, i, "Testserver #" + i, 0, 0, string.Empty, 0L, 1, 2);
             }
             SchedulingManager.QueueAction(CategoryType.System, 10.0f, () =>
             {
                 // The list is stored before the callback so Lobbies already matches the result the
                 // callback receives.
-                this.ServerData = sd;
+                this.ServerData = lobbies;
                 callback(this.ServerData);
             }, gameObject);
             return;

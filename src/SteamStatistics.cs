@@ -590,9 +590,9 @@ public class SteamStatistics : StatisticsImplementation
         // The ping payload is eight zero bytes; its content is never read.
         byte[] byteBuffer = new byte[8];
 
-        using (MemoryStream inputStream = new MemoryStream(byteBuffer))
+        using (MemoryStream stream = new MemoryStream(byteBuffer))
         {
-            using (BinaryWriter writer = new BinaryWriter(inputStream))
+            using (BinaryWriter writer = new BinaryWriter(stream))
             {
                 writer.Write(0UL);
             }

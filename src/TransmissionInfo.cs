@@ -16,18 +16,18 @@ public class TransmissionInfo : MonoBehaviour
 
     void Update()
     {
-        bool activation = OptionsManager.Instance.UseCustomDictionary && !DictionaryManager.Instance.Initialized;
+        bool waitingForDictionary = OptionsManager.Instance.UseCustomDictionary && !DictionaryManager.Instance.Initialized;
         // Detects when the entry colour has drifted from the inactive colour while waiting, so it
         // can be reapplied.
         bool colorChange = isActive && MenuEntry.PlayerText.color != OptionsManager.GetInactiveColor();
 
         // Refreshes only on a change, not every frame.
-        if (isActive != activation || MenuEntry.Focussed != !activation || colorChange)
+        if (isActive != waitingForDictionary || MenuEntry.Focussed != !waitingForDictionary || colorChange)
         {
-            MenuEntry.Focussed = !activation;
+            MenuEntry.Focussed = !waitingForDictionary;
             MenuEntry.Reset();
-            InfoText.text = activation ? "Waiting for dictionary transmission..." : string.Empty;
-            isActive = activation;
+            InfoText.text = waitingForDictionary ? "Waiting for dictionary transmission..." : string.Empty;
+            isActive = waitingForDictionary;
         }
     }
 }

@@ -59,7 +59,7 @@ public class WordAnimation : MonoBehaviourExtended
 
     if (Movement) {
       var amountV = new Vector3(-0.1F, 0.12F, 0F);
-      int t = 10;
+      int moveTime = 10;
 
       ExecuteWithScheduler(CategoryType.Effects, OverallDelay, delegate {
         // Shifts back by half the movement first so the linear 10 s move ends symmetric around the
@@ -68,7 +68,7 @@ public class WordAnimation : MonoBehaviourExtended
       });
 
       iTween.MoveBy(DynamicObjects.Instance.WordTargetContainer.gameObject,
-                    iTween.Hash("amount", amountV, "time", t, "delay", OverallDelay, "easetype", iTween.EaseType.linear));
+                    iTween.Hash("amount", amountV, "time", moveTime, "delay", OverallDelay, "easetype", iTween.EaseType.linear));
     }
   }
 

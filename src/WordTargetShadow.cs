@@ -12,9 +12,9 @@ public class WordTargetShadow : MonoBehaviourExtended
 
     private static float epsilon = 0.00001f;
 
-    float iX = 0;
+    float trailX = 0;
 
-    float iY = 0;
+    float trailY = 0;
 
     void Start()
     {
@@ -28,48 +28,48 @@ public class WordTargetShadow : MonoBehaviourExtended
 
         lastPos = currentPos;
 
-        float iAbsX = 0;
-        float iSignX = 0;
-        float iAbsY = 0;
-        float iSignY = 0;
+        float absX = 0;
+        float signX = 0;
+        float absY = 0;
+        float signY = 0;
 
         // Movement is accumulated per axis and clamped to plus or minus the number of shadow
         // groups; while anything shakes, it decays instead.
         if (diffPos.x > epsilon && !WordTarget.Shaking && !EffectsManager.IsScreenShaking && !shaking)
-            iX = Mathf.Min(iX + diffPos.x, ShadowGroups.Length);
+            trailX = Mathf.Min(trailX + diffPos.x, ShadowGroups.Length);
         else if (diffPos.x < -epsilon && !WordTarget.Shaking && !EffectsManager.IsScreenShaking && !shaking)
-            iX = Mathf.Max(iX + diffPos.x, -ShadowGroups.Length);
+            trailX = Mathf.Max(trailX + diffPos.x, -ShadowGroups.Length);
         else
         {
-            iAbsX = Mathf.Abs(iX);
-            iSignX = (iAbsX == 0) ? 0 : iX / iAbsX;
+            absX = Mathf.Abs(trailX);
+            signX = (absX == 0) ? 0 : trailX / absX;
             // With no movement the trail shrinks by one unit per frame toward zero, e.g. 3 gives
             // 2, then 1, then 0, and 0.5 gives 0.
-            iX -= iSignX * Mathf.Min(iAbsX, 1);
+            trailX -= signX * Mathf.Min(absX, 1);
         }
 
         if (diffPos.y > epsilon && !WordTarget.Shaking && !EffectsManager.IsScreenShaking && !shaking)
-            iY = Mathf.Min(iY + diffPos.y, ShadowGroups.Length);
+            trailY = Mathf.Min(trailY + diffPos.y, ShadowGroups.Length);
         else if (diffPos.y < -epsilon && !WordTarget.Shaking && !EffectsManager.IsScreenShaking && !shaking)
-            iY = Mathf.Max(iY + diffPos.y, -ShadowGroups.Length);
+            trailY = Mathf.Max(trailY + diffPos.y, -ShadowGroups.Length);
         else
         {
-            iAbsY = Mathf.Abs(iY);
-            iSignY = (iAbsY == 0) ? 0 : iY / iAbsY;
-            iY -= iSignY * Mathf.Min(iAbsY, 1);
+            absY = Mathf.Abs(trailY);
+            signY = (absY == 0) ? 0 : trailY / absY;
+            trailY -= signY * Mathf.Min(absY, 1);
         }
 
-        iAbsX = Mathf.Abs(iX);
-        iSignX = (iAbsX == 0) ? 0 : iX / iAbsX;
-        iAbsY = Mathf.Abs(iY);
-        iSignY = (iAbsY == 0) ? 0 : iY / iAbsY;
+        absX = Mathf.Abs(trailX);
+        signX = (absX == 0) ? 0 : trailX / absX;
+        absY = Mathf.Abs(trailY);
+        signY = (absY == 0) ? 0 : trailY / absY;
 
         Vector2 pixelOffset = Vector2.zero;
         for (int i = 0; i < ShadowGroups.Length; ++i)
         {
             // Group i gets offset i+1 only while the accumulated magnitude exceeds i, so with
-            // three groups and iX = 2.5 the x offsets are 1, 2 and 3 times the sign.
-            pixelOffset = new Vector2(iAbsX > i ? iSignX * (i + 1) : 0, iAbsY > i ? iSignY * (i + 1) : 0);
+            // three groups and trailX = 2.5 the x offsets are 1, 2 and 3 times the sign.
+            pixelOffset = new Vector2(absX > i ? signX * (i + 1) : 0, absY > i ? signY * (i + 1) : 0);
 
             ShadowGroups[i].ShadowWordTarget(WordTarget, pixelOffset, WordTarget.Shaking || EffectsManager.IsScreenShaking || shaking);
         }
